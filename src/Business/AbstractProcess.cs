@@ -117,6 +117,10 @@ namespace DordaVik.Business
         {
             return Exception(-1, "", outParam);
         }
+        protected CallResult IrisReturn(string msg)
+        {
+            return IrisReturn(msg, null);
+        }
         protected CallResult IrisReturn(string msg, JObject obj)
         {
             outParam = JsonHelper.setIrisReturnValue(0, msg, obj).ToString();

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using DordaVik.Entity;
 using DordaVik.Variables;
 using DordaVik.Helper;
-using DordaVik.Properties;
 
 
 namespace DordaVik.Business

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DordaVik.Common;
+using DordaVik.Entity;
 using DordaVik.Forms;
 using DordaVik.Helper;
 using DordaVik.Variables;

@@ -1,8 +1,8 @@
 using Newtonsoft.Json.Linq;
-using DordaVik.ADO;
 using DordaVik.Business.Helper;
 using DordaVik.Common;
 using DordaVik.Helper;
+using DordaVik.Entity;
 using DordaVik.Variables;
 using System;
 

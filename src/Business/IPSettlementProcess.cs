@@ -1,9 +1,7 @@
 using Newtonsoft.Json.Linq;
-using PTControl;
-using DordaVik.ADO;
-using DordaVik.BAL;
 using DordaVik.Common;
 using DordaVik.Helper;
+using DordaVik.Entity;
 using DordaVik.Variables;
 using System;
 using System.Windows.Forms;

@@ -1,10 +1,8 @@
 using System;
 using DordaVik.Variables;
 using Newtonsoft.Json.Linq;
-using PTControl;
-using DordaVik.ADO;
-using DordaVik.BAL;
 using DordaVik.Helper;
+using DordaVik.Entity;
 using DordaVik.Common;
 
 namespace DordaVik.Business

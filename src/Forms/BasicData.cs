@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DordaVik.Business;
 using DordaVik.Common;
+using DordaVik.Entity;
 using DordaVik.Variables;
 using DordaVik.Helper;
 namespace DordaVik.Forms
