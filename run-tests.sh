@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Builds everything and runs the tests under Mono.
+# Builds everything, starts the stand-ins and runs the tests under Mono.
 set -eu
-cd "$(dirname "$0")"
-export MONO_IOMAP=all
-dotnet test tests/DordaVik.Tests 2>&1
+. "$(dirname "$0")/scripts/stand-ins.sh"
+dotnet build "$ROOT/tests/DordaVik.Tests" -nologo -v q
+start_stand_ins
+dotnet test "$ROOT/tests/DordaVik.Tests" --no-build 2>&1

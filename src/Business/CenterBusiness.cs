@@ -13,9 +13,24 @@ namespace DordaVik.Business
     {
         private InvokeHelper invoker = new InvokeHelper();
 
+        /// <summary>
+        /// 签到（9001），签到号存入 Global.curEvt.signno
+        /// </summary>
         public int signIn(out JObject outParam)
         {
-            throw new NotImplementedException();
+            JObject signIn = new JObject();
+            signIn.Add("opter_no", Global.user.ID);
+            signIn.Add("mac", Global.curEvt.mac);
+            JObject input = new JObject();
+            input.Add("signIn", signIn);
+            outParam = invoker.invokeCenterService(TradeEnum.SignIn, input);
+            string errMsg;
+            if (JsonHelper.parseCenterRtnValue(outParam, out errMsg) != 0)
+            {
+                return -1;
+            }
+            Global.curEvt.signno = JsonHelper.getDestValue(outParam, "output.signinoutb.sign_no");
+            return 0;
         }
 
         public int cancleFeeUpload(TradeEnum trade, out string outParam)

@@ -12,9 +12,37 @@ namespace DordaVik.Business
     {
         private InvokeHelper invoker = new InvokeHelper();
 
+        /// <summary>
+        /// 调用医保平台服务，成功时 outParam 为返回的 result
+        /// </summary>
+        private int invoke(string code, JObject param, string title, out string outParam)
+        {
+            JObject joParam = new JObject();
+            joParam.Add("code", code);
+            joParam.Add("params", new JArray(param));
+            JObject joRtn = invoker.invokeInsuService(joParam.ToString(), title);
+            if (JsonHelper.parseIrisRtnValue(joRtn, out outParam) != 0)
+            {
+                outParam = title + "失败：" + outParam;
+                return -1;
+            }
+            outParam = JsonHelper.getDestValue(joRtn, "result");
+            return 0;
+        }
+
+        /// <summary>
+        /// 保存签到记录
+        /// </summary>
         public int saveSignRecord(string signNo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = new JObject();
+            param.Add("hospitalDr", Global.inf.hospitalDr);
+            param.Add("interfaceDr", Global.inf.interfaceDr);
+            param.Add("signNo", signNo);
+            param.Add("userCode", Global.user.ID);
+            param.Add("userName", Global.user.name);
+            param.Add("mac", Global.curEvt.mac);
+            return invoke("09010001", param, "保存签到记录", out outParam);
         }
 
         public int queryRegisterInfo(int reqType, out string outParam)

@@ -26,17 +26,16 @@ namespace DordaVik.Helper
             string outpar = "";
             center.Business(inpar, ref outpar);
             Global.writeLog("invokeCenterService(" + infno + ")", inpar, outpar);
-            try
+            JObject joRtn = JObject.Parse(outpar);
+            if (joRtn["infcode"] == null)
             {
-                return JObject.Parse(outpar);
-            }
-            catch (Exception ex)
-            {
+                //未到达中心时的异常返回转为中心返回格式
                 JObject joErr = new JObject();
                 joErr.Add("infcode", -1);
-                joErr.Add("err_msg", "中心返回解析失败：" + ex.Message);
+                joErr.Add("err_msg", JsonHelper.getDestValue(joRtn, "errorMessage"));
                 return joErr;
             }
+            return joRtn;
         }
 
         /// <summary>

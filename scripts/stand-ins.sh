@@ -1,0 +1,26 @@
+# Sourced by start.sh and run-tests.sh: builds and starts the stand-ins (the InsuServer on port
+# 18600, Xvfb where there is no DISPLAY) and stops them again on exit.
+ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
+STARTED_PIDS=""
+
+stop_stand_ins() {
+  for pid in $STARTED_PIDS; do kill "$pid" 2>/dev/null || true; done
+}
+
+start_stand_ins() {
+  dotnet build "$ROOT/stubs/InsuServer" -nologo -v q >/dev/null
+  SERVER_LOG=$(mktemp)
+  dotnet "$ROOT/stubs/InsuServer/bin/Debug/net10.0/InsuServer.dll" 18600 >"$SERVER_LOG" 2>&1 &
+  STARTED_PIDS="$STARTED_PIDS $!"
+  trap stop_stand_ins EXIT
+  for _ in $(seq 1 100); do
+    (echo >/dev/tcp/127.0.0.1/18600) 2>/dev/null && break
+    sleep 0.2
+  done
+  if [ -z "${DISPLAY:-}" ]; then
+    Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+    STARTED_PIDS="$STARTED_PIDS $!"
+    export DISPLAY=:99
+  fi
+  export MONO_IOMAP=all
+}
