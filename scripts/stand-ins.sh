@@ -7,6 +7,14 @@ stop_stand_ins() {
   for pid in $STARTED_PIDS; do kill "$pid" 2>/dev/null || true; done
 }
 
+# The device stand-ins (stubs/cardreaders), built into the lib*.so names Mono loads, beside the
+# assembly in the folder given.
+build_card_readers() {
+  for c in "$ROOT"/stubs/cardreaders/*.c; do
+    gcc -shared -fPIC -O2 -o "$1/lib$(basename "${c%.c}").so" "$c"
+  done
+}
+
 start_stand_ins() {
   dotnet build "$ROOT/stubs/InsuServer" -nologo -v q >/dev/null
   SERVER_LOG=$(mktemp)

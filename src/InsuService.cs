@@ -36,6 +36,10 @@ namespace DordaVik
                 Global.curEvt.URL = Global.inf.centerURL;
 
                 string output = run(hBus, businessType, joInParam);
+                if (string.IsNullOrEmpty(output))
+                {
+                    output = JsonHelper.setIrisReturnValue(0, "成功", null).ToString();
+                }
                 Global.writeLog("InsuService.Invoke(" + businessType + ")", "", output);
                 return output;
             }
@@ -63,7 +67,13 @@ namespace DordaVik
                 case "IdentityVerify":
                     return new IdentityVerifyProcess().Process(joInParam).Data;
                 case "Z0":
-                    throw new NotImplementedException();
+                    hBus.GetRegPatInfo(businessType, joInParam, out Global.pat);
+                    string patInfo;
+                    if (new PatientService().readPatientInfo(out patInfo) != 0)
+                    {
+                        return JsonHelper.setExceptionJson(-1, "获取患者信息", patInfo).ToString();
+                    }
+                    return patInfo;
                 case "Z2":
                     hBus.GetRegPatInfo(businessType, joInParam, out Global.pat);
                     return new InpatientRegistionProcess().Process(param0).Data;

@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
+using DordaVik.CardReaders;
 using DordaVik.Entity;
 using DordaVik.Helper;
 using DordaVik.Variables;
@@ -48,14 +49,66 @@ namespace DordaVik.Business
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// 社保卡密码校验
+        /// </summary>
         public int CheckInsuCardPassWord(out string outParam)
         {
-            throw new NotImplementedException();
+            if (CardReader.Instance.VerifyPIN(out outParam) != 0)
+            {
+                outParam = "社保卡密码校验失败：" + outParam;
+                return -1;
+            }
+            return 0;
         }
 
+        /// <summary>
+        /// 本地认证：社保卡（03）读卡返回 output.cardinfo，其余读电子凭证返回 output.ecinfo
+        /// </summary>
         public int Authenticate(out string outParam)
         {
-            throw new NotImplementedException();
+            JObject output = new JObject();
+            if (Global.pat.mdtrtcertType == "03")
+            {
+                string cardInfo, busiCardInfo;
+                if (CardReader.Instance.ReadCardBas(out cardInfo, out busiCardInfo) != 0)
+                {
+                    outParam = "读社保卡失败：" + cardInfo;
+                    return -1;
+                }
+                JObject joCard = new JObject();
+                joCard.Add("insuplc_admdvs", tools.getDestPosStrBySpliterCardInfo(cardInfo, 1, "|"));
+                joCard.Add("certno", tools.getDestPosStrBySpliterCardInfo(cardInfo, 2, "|"));
+                joCard.Add("cardno", tools.getDestPosStrBySpliterCardInfo(cardInfo, 3, "|"));
+                joCard.Add("card_sn", tools.getDestPosStrBySpliterCardInfo(cardInfo, 4, "|"));
+                joCard.Add("psn_name", tools.getDestPosStrBySpliterCardInfo(cardInfo, 5, "|"));
+                joCard.Add("psn_cert_type", "01");
+                joCard.Add("ssn_code", tools.getDestPosStrBySpliterCardInfo(cardInfo, 3, "|"));
+                joCard.Add("cardtoken", busiCardInfo);
+                output.Add("cardinfo", joCard);
+            }
+            else
+            {
+                string ecOutput;
+                if (CardReader.Instance.ECQuery(out ecOutput) != 0 || JsonHelper.getDestValue(JObject.Parse(ecOutput), "code") != "0")
+                {
+                    outParam = "读电子凭证失败：" + ecOutput;
+                    return -1;
+                }
+                JObject joData = JObject.Parse(JsonHelper.getDestValue(JObject.Parse(ecOutput), "data"));
+                JObject joEc = new JObject();
+                joEc.Add("idno", JsonHelper.getDestValue(joData, "idNo"));
+                joEc.Add("insuorg", JsonHelper.getDestValue(joData, "insuOrg"));
+                joEc.Add("username", JsonHelper.getDestValue(joData, "userName"));
+                joEc.Add("psn_cert_type", JsonHelper.getDestValue(joData, "idType"));
+                joEc.Add("ectoken", JsonHelper.getDestValue(joData, "ecToken"));
+                output.Add("ecinfo", joEc);
+            }
+            JObject joRtn = new JObject();
+            joRtn.Add("infcode", 0);
+            joRtn.Add("output", output);
+            outParam = joRtn.ToString();
+            return 0;
         }
 
         public JObject DownDirecotry(TradeEnum trade, string ver)

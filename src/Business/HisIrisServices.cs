@@ -12,6 +12,34 @@ namespace DordaVik.Business
     {
         private InvokeHelper invoker = new InvokeHelper();
 
+        /// <summary>
+        /// 调用 HIS 服务，成功时 outParam 为 HIS 返回
+        /// </summary>
+        private int invoke(string code, JObject param, string title, out string outParam)
+        {
+            JObject joParam = new JObject();
+            joParam.Add("code", code);
+            joParam.Add("params", new JArray(param));
+            JObject joRtn = invoker.invokeHISService(joParam.ToString(), title);
+            if (JsonHelper.parseIrisRtnValue(joRtn, out outParam) != 0)
+            {
+                outParam = title + "失败：" + outParam;
+                return -1;
+            }
+            outParam = joRtn.ToString();
+            return 0;
+        }
+
+        private JObject admParam(Patients pat)
+        {
+            JObject param = new JObject();
+            param.Add("hospitalDr", Global.inf.hisHospitalDr);
+            param.Add("admID", pat.adm_Dr);
+            param.Add("billID", pat.billID);
+            param.Add("recordID", pat.recordID);
+            return param;
+        }
+
         public int getPatDiagnoses(Patients pat, out string outParam)
         {
             throw new NotImplementedException();
@@ -22,9 +50,12 @@ namespace DordaVik.Business
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// 获取患者基本信息，outParam 为 HIS 返回（result.patName 为患者姓名）
+        /// </summary>
         public int GetHisPatBaseInfo(out string outParam)
         {
-            throw new NotImplementedException();
+            return invoke("09020001", admParam(Global.pat), "获取HIS患者基本信息", out outParam);
         }
 
         public int cancleRegister(out string outParam)

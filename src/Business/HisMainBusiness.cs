@@ -306,7 +306,7 @@ namespace DordaVik.Business
 
                         Global.businessType = b.businessType;
                         if (b.cardType == "01")
-                        { }
+                        { Global.pat.mdtrtcertType = "01"; }
                         if (b.cardType == "02")//就诊凭证
                         {
                             if (b.ID == "")
@@ -1602,6 +1602,7 @@ namespace DordaVik.Business
                     case "M2C":
                         break;
                     case "Z0":
+                        pat.adm_Dr = Int32.Parse(JsonHelper.getDestValue(joInparam, "params[0].admID"));
                         break;
                     case "Z2":
                         pat.adm_Dr = Int32.Parse(JsonHelper.getDestValue(joInparam, "params[0].admID"));

@@ -1,3 +1,5 @@
+using DordaVik.Helper;
+
 namespace DordaVik.Business
 {
     class IdentityVerifyProcess : AbstractProcess
@@ -6,6 +8,10 @@ namespace DordaVik.Business
 
         public override CallResult Process(Newtonsoft.Json.Linq.JObject input)
         {
+            if (hBus.IdentityVerify(JsonHelper.getDestValue(input, "params[0].funNo"), out outParam) != 0)
+            {
+                return Exception("身份核验", outParam);
+            }
             return Success();
         }
     }

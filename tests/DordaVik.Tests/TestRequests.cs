@@ -16,6 +16,12 @@ namespace DordaVik.Tests
     {
         static readonly string dir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "examples", "requests"));
 
+        /// <summary>Puts the sample card examples/cards/NAME.txt on the readers.</summary>
+        public static void UseCard(string name)
+        {
+            Environment.SetEnvironmentVariable("CARD_FILE", Path.Combine(dir, "..", "cards", name + ".txt"));
+        }
+
         public static JObject Load(string name)
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(dir, name + ".json"), Encoding.UTF8));
@@ -23,7 +29,14 @@ namespace DordaVik.Tests
 
         public static JObject Invoke(JObject request)
         {
-            return JObject.Parse(new InsuService().Invoke(request.ToString()));
+            try
+            {
+                return JObject.Parse(new InsuService().Invoke(request.ToString()));
+            }
+            finally
+            {
+                Cashier.CallEnded();
+            }
         }
     }
 }

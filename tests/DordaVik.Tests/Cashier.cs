@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DordaVik.Tests
+{
+    /// <summary>
+    /// Plays the cashier: waits for the dialog of type T, sets what the cashier would set, and
+    /// presses its AcceptButton (or CancelButton) on the dialog's own thread.
+    /// </summary>
+    static class Cashier
+    {
+        static int generation;
+
+        public static void Answers<T>(Action<T> set = null, bool confirm = true) where T : Form
+        {
+            int mine = generation;
+            Thread thread = new Thread(() =>
+            {
+                for (int i = 0; i < 300 && mine == generation; i++)
+                {
+                    Thread.Sleep(100);
+                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                    if (form == null) continue;
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        set?.Invoke(form);
+                        (confirm ? form.AcceptButton : form.CancelButton).PerformClick();
+                    }));
+                    return;
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        /// <summary>Answers not yet given when a call ends are dropped.</summary>
+        public static void CallEnded()
+        {
+            Interlocked.Increment(ref generation);
+        }
+    }
+}
