@@ -34,14 +34,44 @@ namespace DordaVik.Business
             return 0;
         }
 
-        public int cancleFeeUpload(TradeEnum trade, out string outParam)
+        /// <summary>
+        /// 调用中心交易，成功时 outParam 为中心返回，失败时为错误信息
+        /// </summary>
+        private int invoke(TradeEnum trade, JObject data, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject input = new JObject();
+            input.Add("data", data);
+            JObject joRtn = invoker.invokeCenterService(trade, input);
+            if (JsonHelper.parseCenterRtnValue(joRtn, out outParam) != 0)
+            {
+                return -1;
+            }
+            outParam = joRtn.ToString();
+            return 0;
         }
 
+        /// <summary>
+        /// 撤销当前就诊的全部费用明细（2302/2205）
+        /// </summary>
+        public int cancleFeeUpload(TradeEnum trade, out string outParam)
+        {
+            JObject data = new JObject();
+            data.Add("feedetl_sn", "0000");
+            data.Add("mdtrt_id", Global.pat.mdtrtID);
+            data.Add("psn_no", Global.pat.psn_no);
+            data.Add("chrg_bchno", Global.pat.adm_Dr.ToString());
+            return invoke(trade, data, out outParam);
+        }
+
+        /// <summary>
+        /// 撤销当前就诊的登记（2404/2405）
+        /// </summary>
         public int cancleRegister(TradeEnum trade, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject data = new JObject();
+            data.Add("mdtrt_id", Global.pat.mdtrtID);
+            data.Add("psn_no", Global.pat.psn_no);
+            return invoke(trade, data, out outParam);
         }
 
         public int cancleSettlement(TradeEnum trade, out string outParam)

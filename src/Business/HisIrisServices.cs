@@ -42,12 +42,16 @@ namespace DordaVik.Business
 
         public int getPatDiagnoses(Patients pat, out string outParam)
         {
-            throw new NotImplementedException();
+            if (invoke("09020002", admParam(pat), "获取HIS诊断信息", out outParam) != 0) return -1;
+            outParam = JsonHelper.getDestValue(JObject.Parse(outParam), "result");
+            return 0;
         }
 
         public int getHisFee(Patients pat, out string outParam)
         {
-            throw new NotImplementedException();
+            if (invoke("09020003", admParam(pat), "获取HIS费用明细", out outParam) != 0) return -1;
+            outParam = JsonHelper.getDestValue(JObject.Parse(outParam), "result");
+            return 0;
         }
 
         /// <summary>
@@ -60,12 +64,15 @@ namespace DordaVik.Business
 
         public int cancleRegister(out string outParam)
         {
-            throw new NotImplementedException();
+            return invoke("09020005", admParam(Global.pat), "取消HIS医保登记", out outParam);
         }
 
         public int returnRegisterInfo(JObject joInpar, JObject joCenterRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = admParam(Global.pat);
+            param.Add("input", joInpar);
+            param.Add("output", joCenterRtn);
+            return invoke("09020004", param, "HIS保存医保登记信息", out outParam);
         }
 
         public int preSettlement(JObject joSettlIn, JObject joSetlinfo, out string outParam)

@@ -1424,10 +1424,8 @@ namespace DordaVik.Business
                     jaFeeDetail[i]["chrg_bchno"] = Global.pat.adm_Dr.ToString();
                     jaFeeDetail[i]["med_type"] = Global.pat.medType;
 
-                    // Skipped rows still have chrg_bchno, med_type and possibly hosp_appr_flag
-                    // written into them first, because those assignments come before this check
-                    // and change the caller's array.
-                    if (jaFeeDetail[i]["validFlag"].ToString() == "N") continue;//不是有效的数据 不传
+                    // Invalid rows still have chrg_bchno, med_type and possibly hosp_appr_flag
+                    // written into them, because those assignments change the caller's array.
                     JObject feeobj = new JObject();
                     string t_feedetl_sn = jaFeeDetail[i]["feedetl_sn"].ToString();
                     // "||" is tested before "|" so a double bar becomes a single "-" rather than
@@ -1489,14 +1487,12 @@ namespace DordaVik.Business
                         feeobj.Add("med_type", Global.pat.medType);
                         feeobj.Add("memo", jaFeeDetail[i]["memo"]);
                     }
-                    t_jaScalar.Add(feeobj);
-                    // A batch is sent when every singleCount-th detail has been added, or at the
-                    // last element of jaFeeDetail. Example: singleCount 50 with 120 details sends
-                    // batches of 50, 50 and 20. If the last element is skipped by the validFlag
-                    // "N" check, the final partial batch is never sent, because the continue
-                    // happens before this test. singleCount must not be zero, or the modulo
-                    // throws.
-                    if ((i + 1) % singleCount == 0 || i + 1 == jaFeeDetail.Count)
+                    if (jaFeeDetail[i]["validFlag"].ToString() != "N") t_jaScalar.Add(feeobj);//不是有效的数据 不传
+                    // A batch is sent at every singleCount-th detail, or at the last element of
+                    // jaFeeDetail, when it holds any valid row. Example: singleCount 50 with 120
+                    // details sends batches of 50, 50 and 20. singleCount must not be zero, or
+                    // the modulo throws.
+                    if (t_jaScalar.Count > 0 && ((i + 1) % singleCount == 0 || i + 1 == jaFeeDetail.Count))
                     {
                         JObject t_joInpar = new JObject();
                         t_joInpar.Add("feedetail", t_jaScalar);

@@ -92,7 +92,7 @@ namespace DordaVik.Business
                     }
 
 
-                    return IrisReturn("登记成功");
+                    return IrisReturn("登记成功", output);
                 }
                 else
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Newtonsoft.Json.Linq;
 using DordaVik.Helper;
 using DordaVik.Variables;
@@ -31,6 +32,42 @@ namespace DordaVik.Business
         }
 
         /// <summary>
+        /// 当前患者本次就诊的平台参数
+        /// </summary>
+        private JObject patParam()
+        {
+            JObject param = new JObject();
+            param.Add("hospitalDr", Global.inf.hospitalDr);
+            param.Add("interfaceDr", Global.inf.interfaceDr);
+            param.Add("admID", Global.pat.adm_Dr);
+            param.Add("mdtrtID", Global.pat.mdtrtID);
+            param.Add("psnNo", Global.pat.psn_no);
+            return param;
+        }
+
+        /// <summary>
+        /// 查询医保字典（Code、Name）
+        /// </summary>
+        public DataTable queryDictionary(int catalogue, string dicType)
+        {
+            JObject param = new JObject();
+            param.Add("catalogue", catalogue);
+            param.Add("dicType", dicType);
+            string outParam;
+            if (invoke("09010010", param, "查询医保字典", out outParam) != 0)
+            {
+                throw new Exception(outParam);
+            }
+            DataTable dt = (DataTable)JArray.Parse(outParam).ToObject(typeof(DataTable));
+            if (dt.Columns.Count == 0)
+            {
+                dt.Columns.Add("Code");
+                dt.Columns.Add("Name");
+            }
+            return dt;
+        }
+
+        /// <summary>
         /// 保存签到记录
         /// </summary>
         public int saveSignRecord(string signNo, out string outParam)
@@ -47,52 +84,77 @@ namespace DordaVik.Business
 
         public int queryRegisterInfo(int reqType, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("type", reqType);
+            return invoke("09010015", param, "查询医保登记信息", out outParam);
         }
 
         public int insertPatCurInsuInfo(JObject baseInfo, JObject insuInfo, JObject idInfo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("baseinfo", baseInfo);
+            param.Add("insuinfo", insuInfo);
+            param.Add("idinfo", idInfo);
+            return invoke("09010011", param, "保存患者本次就诊参保信息", out outParam);
         }
 
         public int saveInpatRegisterInfo(JObject joInpar, JObject joCenterRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("input", joInpar);
+            param.Add("output", joCenterRtn);
+            return invoke("09010012", param, "保存医保登记信息", out outParam);
         }
 
         public int saveMIPatFullInsuInfo(JObject joPatInfo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("output", joPatInfo["output"]);
+            return invoke("09010013", param, "保存患者全量参保信息", out outParam);
         }
 
         public int saveDischargeAudit(int auditType, int regType, int flag, JObject joInpar, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("auditType", auditType);
+            param.Add("regType", regType);
+            param.Add("flag", flag);
+            param.Add("input", joInpar);
+            return invoke("09010014", param, "保存费用核查登记信息", out outParam);
         }
 
         public int cancleRegister(int reqType, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("type", reqType);
+            return invoke("09010016", param, "取消医保登记信息", out outParam);
         }
 
         public int convertHisFeeWithInsuCode(JObject joHisFee, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("admType", Global.pat.admType);
+            param.Add("fees", joHisFee["data"]);
+            return invoke("09010020", param, "HIS费用转换医保编码", out outParam);
         }
 
         public int insertFee(JArray jaFee, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("fees", jaFee);
+            return invoke("09010021", param, "保存上传费用明细", out outParam);
         }
 
         public int updateFee(JArray jaFeeRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("fees", jaFeeRtn);
+            return invoke("09010022", param, "更新上传费用明细", out outParam);
         }
 
         public int deleteFee(out string outParam)
         {
-            throw new NotImplementedException();
+            return invoke("09010023", patParam(), "删除上传费用明细", out outParam);
         }
 
         public int getSumFee(out string outParam)

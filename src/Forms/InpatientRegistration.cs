@@ -2,27 +2,22 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
+using DordaVik.Business;
+using DordaVik.Helper;
 
 namespace DordaVik.Forms
 {
     /// <summary>
-    /// 住院医保登记（入院与出院）
+    /// 住院医保登记（入院与出院），下拉列表取自医保平台字典
     /// </summary>
     public partial class InpatientRegistration : Form
     {
-        public ComboBox dblkcbxInsuranceType;
-        public ComboBox dblkcbxMedicalType;
-        public ComboBox dblkcbxSettelmentWay;
-        public ComboBox dblkcbxExitway;
-        public ComboBox dblkcbxDisease;
-        public CheckBox Chk_TraumaFlag;
-        public CheckBox Chk_RelTtpFlag;
         public string insuType = "";
         public string med_type = "";
         public string psn_setlway = "";
         public string diseCodg = "";
         public string diseName = "";
-        public string personAccountUsedFlag = "";
+        public string personAccountUsedFlag = "1";
         public string iptTypeCode = "";
         public string local_dise_code = "";
         public string claTrtFlag = "";
@@ -37,17 +32,65 @@ namespace DordaVik.Forms
 
         public InpatientRegistration(int catalogue)
         {
-            throw new NotImplementedException();
+            InitializeComponent();
+            MIIrisServices mIS = new MIIrisServices();
+            bind(dblkcbxInsuranceType, mIS.queryDictionary(catalogue, "insutype"));
+            bind(dblkcbxMedicalType, mIS.queryDictionary(catalogue, "med_type"));
+            bind(dblkcbxSettelmentWay, mIS.queryDictionary(catalogue, "psn_setlway"));
+            bind(dblkcbxExitway, mIS.queryDictionary(catalogue, "ipt_type"));
+            DataTable dtDisease = mIS.queryDictionary(catalogue, "dise");
+            DataRow none = dtDisease.NewRow();
+            none["Code"] = "";
+            none["Name"] = "";
+            dtDisease.Rows.InsertAt(none, 0);
+            bind(dblkcbxDisease, dtDisease);
         }
 
+        private static void bind(ComboBox comboBox, DataTable dt)
+        {
+            comboBox.DisplayMember = "Name";
+            comboBox.ValueMember = "Code";
+            comboBox.DataSource = dt;
+        }
+
+        /// <summary>
+        /// 显示患者基本信息
+        /// </summary>
         public void initBaseInfo(JObject joPatient)
         {
-            throw new NotImplementedException();
+            lblBaseInfo.Text = "姓名：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.psn_name")
+                + "    性别：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.gend")
+                + "    证件号码：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.certno")
+                + "    参保地：" + JsonHelper.getDestValue(joPatient, "selectedInsuInfo.insuplc_admdvs");
         }
 
+        /// <summary>
+        /// 出院登记时隐藏基本信息
+        /// </summary>
         public void hideBaseInfo()
         {
-            throw new NotImplementedException();
+            gbBaseInfo.Visible = false;
+        }
+
+        private void InpatientRegistration_Load(object sender, EventArgs e)
+        {
+            dgvDiagnose.DataSource = DtDiagnose;
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            if (dblkcbxInsuranceType.SelectedIndex >= 0) insuType = dblkcbxInsuranceType.SelectedValue.ToString();
+            if (dblkcbxMedicalType.SelectedIndex >= 0) med_type = dblkcbxMedicalType.SelectedValue.ToString();
+            if (dblkcbxSettelmentWay.SelectedIndex >= 0) psn_setlway = dblkcbxSettelmentWay.SelectedValue.ToString();
+            if (dblkcbxExitway.SelectedIndex >= 0) iptTypeCode = dblkcbxExitway.SelectedValue.ToString();
+            if (dblkcbxDisease.SelectedIndex >= 0)
+            {
+                diseCodg = dblkcbxDisease.SelectedValue.ToString();
+                diseName = dblkcbxDisease.Text;
+            }
+            traumaFlag = Chk_TraumaFlag.Checked ? "1" : "0";
+            relTtpFlag = Chk_RelTtpFlag.Checked ? "1" : "0";
+            DialogResult = DialogResult.OK;
         }
     }
 }

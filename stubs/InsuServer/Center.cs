@@ -13,6 +13,10 @@ public static class Center
         ["1161"] = ReadCardInfo,
         ["1192"] = IdentityVerify,
         ["5301"] = ChronicRecords,
+        ["2401"] = InpatientRegister,
+        ["2404"] = RegisterCancel,
+        ["2301"] = FeeUpload,
+        ["2302"] = FeeCancel,
     };
 
     public static JObject Handle(JObject envelope, NameValueCollection headers)
@@ -131,5 +135,111 @@ public static class Center
     static JToken ChronicRecords(JObject env)
     {
         return new JObject { ["feedetail"] = Db.Query("SELECT psn_no, opsp_dise_code, opsp_dise_name, begndate, enddate FROM center_chronic WHERE psn_no = $p0", Program.Str(env, "input.data.psn_no")) };
+    }
+
+    static double Num(JToken token, string path)
+    {
+        string text = Program.Str(token, path);
+        return text == "" ? 0 : double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The open (not cancelled) visit that mdtrt_id and psn_no name.</summary>
+    static JObject Visit(JToken data)
+    {
+        JObject visit = Db.One("SELECT * FROM center_visit WHERE mdtrt_id = $p0 AND psn_no = $p1 AND state <> 'CANCELLED'", Program.Str(data, "mdtrt_id"), Program.Str(data, "psn_no"));
+        return visit ?? throw new RefusedException("就诊信息不存在：" + Program.Str(data, "mdtrt_id"));
+    }
+
+    /// <summary>Opens a visit of the given type (I inpatient, O outpatient) and returns its mdtrt_id.</summary>
+    static string OpenVisit(string visitType, JToken info, string iptOtpNo)
+    {
+        string psnNo = Program.Str(info, "psn_no");
+        if (Db.One("SELECT psn_no FROM center_person WHERE psn_no = $p0", psnNo) == null)
+            throw new RefusedException("未查询到参保人员：" + psnNo);
+        if (visitType == "I" && Db.One("SELECT mdtrt_id FROM center_visit WHERE psn_no = $p0 AND visit_type = 'I' AND state IN ('REG', 'DISCHARGED')", psnNo) != null)
+            throw new RefusedException("该人员已有在院登记，不能重复登记");
+        long id = Db.Insert("INSERT INTO center_visit (psn_no, visit_type, insutype, med_type, begntime, ipt_otp_no, dise_codg, dise_name, insuplc_admdvs, state) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, 'REG')",
+            psnNo, visitType, Program.Str(info, "insutype"), Program.Str(info, "med_type"), Program.Str(info, "begntime"), iptOtpNo,
+            Program.Str(info, "dise_codg"), Program.Str(info, "dise_name"), Program.Str(info, "insuplc_admdvs"));
+        string mdtrtId = (visitType == "I" ? "ZY" : "MZ") + DateTime.Now.ToString("yyyyMMdd") + id.ToString().PadLeft(6, '0');
+        Db.Exec("UPDATE center_visit SET mdtrt_id = $p0 WHERE id = $p1", mdtrtId, id);
+        return mdtrtId;
+    }
+
+    /// <summary>2401 inpatient registration.</summary>
+    static JToken InpatientRegister(JObject env)
+    {
+        JToken info = env.SelectToken("input.mdtrtinfo");
+        if (Program.Str(info, "med_type") == "")
+            throw new RefusedException("医疗类别不能为空");
+        string mdtrtId = OpenVisit("I", info, Program.Str(info, "ipt_no"));
+        return new JObject { ["result"] = new JObject { ["mdtrt_id"] = mdtrtId, ["psn_no"] = Program.Str(info, "psn_no"), ["ipt_otp_no"] = Program.Str(info, "ipt_no") } };
+    }
+
+    /// <summary>2404 registration cancel: only a registered visit without uploaded fees.</summary>
+    static JToken RegisterCancel(JObject env)
+    {
+        JObject visit = Visit(env.SelectToken("input.data"));
+        if ((string)visit["state"] != "REG")
+            throw new RefusedException("该就诊已出院或已结算，不能撤销登记");
+        if (Db.One("SELECT feedetl_sn FROM center_fee WHERE mdtrt_id = $p0", (string)visit["mdtrt_id"]) != null)
+            throw new RefusedException("请先撤销费用明细");
+        Db.Exec("UPDATE center_visit SET state = 'CANCELLED' WHERE mdtrt_id = $p0", (string)visit["mdtrt_id"]);
+        return new JObject();
+    }
+
+    /// <summary>
+    /// 2301/2204 fee upload. One plain rule prices each row from the directory: a code not in it
+    /// (or level 03) is paid in full by the patient; above a price cap the excess is over-limit;
+    /// of the rest a level-02 item pays its self-pay share first; what remains is in scope.
+    /// </summary>
+    static JToken FeeUpload(JObject env)
+    {
+        JArray rows = env.SelectToken("input.feedetail") as JArray ?? throw new RefusedException("费用明细为空");
+        List<JObject> results = new List<JObject>();
+        foreach (JToken row in rows)
+        {
+            JObject visit = Visit(row);
+            if ((string)visit["state"] == "SETTLED")
+                throw new RefusedException("该就诊已结算，不能上传费用");
+            if (Db.One("SELECT feedetl_sn FROM center_fee WHERE mdtrt_id = $p0 AND feedetl_sn = $p1", (string)visit["mdtrt_id"], Program.Str(row, "feedetl_sn")) != null)
+                throw new RefusedException("费用明细流水号重复：" + Program.Str(row, "feedetl_sn"));
+        }
+        foreach (JToken row in rows)
+        {
+            double cnt = Num(row, "cnt"), pric = Num(row, "pric"), amount = Num(row, "det_item_fee_sumamt");
+            JObject item = Db.One("SELECT * FROM center_directory WHERE med_list_codg = $p0", Program.Str(row, "med_list_codg"));
+            string level = item == null ? "03" : (string)item["chrgitm_lv"];
+            double prop = item == null ? 1 : (double)item["selfpay_prop"];
+            double cap = item == null ? 0 : (double)item["pric_uplmt_amt"];
+            double fulamt = level == "03" ? amount : 0;
+            double overlmt = level != "03" && cap > 0 && pric > cap ? Math.Round((pric - cap) * cnt, 2) : 0;
+            double preselfpay = level == "03" ? 0 : Math.Round((amount - overlmt) * prop, 2);
+            double inscp = Math.Round(amount - fulamt - overlmt - preselfpay, 2);
+            Db.Exec("INSERT INTO center_fee VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16)",
+                Program.Str(row, "mdtrt_id"), Program.Str(row, "feedetl_sn"), Program.Str(row, "chrg_bchno"), Program.Str(row, "med_list_codg"),
+                Program.Str(row, "medins_list_codg"), Program.Str(row, "fee_ocur_time"), cnt, pric, amount, level,
+                item == null ? "" : (string)item["med_chrgitm_type"], prop, cap, fulamt, overlmt, preselfpay, inscp);
+            results.Add(new JObject
+            {
+                ["feedetl_sn"] = Program.Str(row, "feedetl_sn"), ["det_item_fee_sumamt"] = amount, ["cnt"] = cnt, ["pric"] = pric,
+                ["pric_uplmt_amt"] = cap, ["selfpay_prop"] = prop, ["fulamt_ownpay_amt"] = fulamt, ["overlmt_amt"] = overlmt,
+                ["preselfpay_amt"] = preselfpay, ["inscp_scp_amt"] = inscp, ["chrgitm_lv"] = level,
+                ["med_chrgitm_type"] = item == null ? "" : item["med_chrgitm_type"],
+            });
+        }
+        return new JObject { ["result"] = new JArray(results) };
+    }
+
+    /// <summary>2302/2205 fee cancel: all fees of the visit ("0000") or one row.</summary>
+    static JToken FeeCancel(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        JObject visit = Visit(data);
+        if ((string)visit["state"] == "SETTLED")
+            throw new RefusedException("该就诊已结算，不能撤销费用");
+        string sn = Program.Str(data, "feedetl_sn");
+        Db.Exec("DELETE FROM center_fee WHERE mdtrt_id = $p0 AND ($p1 = '0000' OR $p1 = '' OR feedetl_sn = $p1)", (string)visit["mdtrt_id"], sn);
+        return new JObject();
     }
 }

@@ -9,6 +9,17 @@ public static class Platform
     {
         ["09010001"] = SaveSignRecord,
         ["09010054"] = ConvertPatientInfo,
+        ["09010010"] = QueryDictionary,
+        ["09010011"] = InsertPatCurInsuInfo,
+        ["09010012"] = SaveInpatRegisterInfo,
+        ["09010013"] = SaveFullInsuInfo,
+        ["09010014"] = SaveDischargeAudit,
+        ["09010015"] = QueryRegisterInfo,
+        ["09010016"] = CancelRegister,
+        ["09010020"] = ConvertHisFee,
+        ["09010021"] = InsertFee,
+        ["09010022"] = UpdateFee,
+        ["09010023"] = DeleteFee,
     };
 
     /// <summary>Codes whose reply carries the result's members beside errorCode.</summary>
@@ -17,6 +28,10 @@ public static class Platform
     static readonly Dictionary<string, Func<JObject, JToken>> his = new Dictionary<string, Func<JObject, JToken>>
     {
         ["09020001"] = HisPatBaseInfo,
+        ["09020002"] = HisDiagnoses,
+        ["09020003"] = HisFees,
+        ["09020004"] = HisReturnRegister,
+        ["09020005"] = HisCancelRegister,
     };
 
     public static JObject Error(string message)
@@ -86,5 +101,172 @@ public static class Platform
         if (adm == null)
             throw new RefusedException("未找到就诊记录：" + Program.Str(p, "admID"));
         return new JObject { ["admID"] = adm["AdmID"], ["patName"] = adm["PatName"], ["certNo"] = adm["CertNo"], ["gender"] = adm["Gender"], ["admType"] = adm["AdmType"], ["deptName"] = adm["DeptName"] };
+    }
+
+    static string Json(JToken p, string path)
+    {
+        return p.SelectToken(path)?.ToString(Newtonsoft.Json.Formatting.None) ?? "";
+    }
+
+    /// <summary>09010010 the dictionary rows of one type for a catalogue.</summary>
+    static JToken QueryDictionary(JObject p)
+    {
+        return Db.Query("SELECT Code, Name FROM HB_InsuDictionary WHERE Catalogue = $p0 AND DicType = $p1 ORDER BY rowid", Program.Str(p, "catalogue"), Program.Str(p, "dicType"));
+    }
+
+    /// <summary>09010011 the insurance info this admission uses.</summary>
+    static JToken InsertPatCurInsuInfo(JObject p)
+    {
+        return Db.Insert("INSERT INTO MI_PatCurInsuInfo (Hospital_Dr, Adm_Dr, PersonalNO, BaseInfo, InsuInfo, IdInfo) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "baseinfo.psn_no"), Json(p, "baseinfo"), Json(p, "insuinfo"), Json(p, "idinfo"));
+    }
+
+    /// <summary>09010012 the registration: the 2401 request and the centre's reply.</summary>
+    static JToken SaveInpatRegisterInfo(JObject p)
+    {
+        JToken info = p.SelectToken("input.input.mdtrtinfo") ?? throw new RefusedException("缺少登记信息");
+        string mdtrtId = Program.Str(p, "output.output.result.mdtrt_id");
+        if (mdtrtId == "")
+            throw new RefusedException("缺少就诊ID");
+        string exp = Program.Str(p, "output.ExpContent");
+        return Db.Insert("INSERT INTO BS_MedInsuRegisterInfo (Hospital_Dr, Interface_Dr, Adm_Dr, Type, MdtrtID, PersonalNO, PatientName, MedicalType, InsuType, CertificateType, CertificateNO, InsuranceAreaCode, ExpContent, DiseasecCode, DiseasecName, ValidFlag, RegState, RegTime) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17)",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), Program.Str(p, "admID"), Program.Str(p, "output.type"), mdtrtId,
+            Program.Str(info, "psn_no"), Program.Str(info, "psn_name"), Program.Str(info, "med_type"), Program.Str(info, "insutype"),
+            Program.Str(info, "mdtrt_cert_type"), Program.Str(info, "mdtrt_cert_no"), Program.Str(info, "insuplc_admdvs"),
+            exp != "" ? exp : Json(info, "exp_content"), Program.Str(info, "dise_codg"), Program.Str(info, "dise_name"),
+            Program.Str(p, "output.validflag"), Program.Str(p, "output.regstate"), Program.Now());
+    }
+
+    /// <summary>09010013 the person's full insurance info (kept per person).</summary>
+    static JToken SaveFullInsuInfo(JObject p)
+    {
+        string psnNo = Program.Str(p, "output.baseinfo.psn_no");
+        if (psnNo == "")
+            throw new RefusedException("缺少人员编号");
+        Db.Exec("INSERT OR REPLACE INTO MI_PatFullInsuInfo VALUES ($p0, $p1, $p2)", psnNo, Json(p, "output"), Program.Now());
+        return psnNo;
+    }
+
+    /// <summary>09010014 a copy of a registration kept for the fee audit.</summary>
+    static JToken SaveDischargeAudit(JObject p)
+    {
+        return Db.Insert("INSERT INTO BS_DischargeAudit (Hospital_Dr, Adm_Dr, AuditType, RegType, Flag, MdtrtID, Content) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6)",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "auditType"), Program.Str(p, "regType"), Program.Str(p, "flag"),
+            Program.Str(p, "mdtrtID"), Json(p, "input"));
+    }
+
+    /// <summary>09010015 the valid registration of an admission: {data: {...}}.</summary>
+    static JToken QueryRegisterInfo(JObject p)
+    {
+        JObject reg = Db.One("SELECT * FROM BS_MedInsuRegisterInfo WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND Type = $p2 AND ValidFlag = 1 ORDER BY ID DESC",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "type"));
+        return new JObject { ["data"] = reg ?? throw new RefusedException("未查询到医保登记信息") };
+    }
+
+    /// <summary>09010016 cancels the valid registration of an admission.</summary>
+    static JToken CancelRegister(JObject p)
+    {
+        if (Db.Exec("UPDATE BS_MedInsuRegisterInfo SET ValidFlag = 0, RegState = 0 WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND Type = $p2 AND ValidFlag = 1",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "type")) == 0)
+            throw new RefusedException("未查询到有效的医保登记信息");
+        return new JObject();
+    }
+
+    /// <summary>09010020 HIS fee rows to centre fee rows, by the item mappings; an unmapped item keeps its HIS code.</summary>
+    static JToken ConvertHisFee(JObject p)
+    {
+        JArray rows = new JArray();
+        foreach (JToken fee in p.SelectToken("fees") as JArray ?? new JArray())
+        {
+            JObject map = Db.One("SELECT InsuCode FROM HB_MedInsuMapRelation WHERE Hospital_Dr = $p0 AND Interface_Dr = $p1 AND HisCode = $p2",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), Program.Str(fee, "HisCode"));
+            rows.Add(new JObject
+            {
+                ["feedetl_sn"] = fee["FeeID"], ["mdtrt_id"] = Program.Str(p, "mdtrtID"), ["psn_no"] = Program.Str(p, "psnNo"),
+                ["chrg_bchno"] = Program.Str(p, "admID"), ["fee_ocur_time"] = fee["FeeTime"],
+                ["med_list_codg"] = map == null ? fee["HisCode"] : map["InsuCode"], ["medins_list_codg"] = fee["HisCode"],
+                ["det_item_fee_sumamt"] = fee["Amount"], ["cnt"] = fee["Qty"], ["pric"] = fee["Price"],
+                ["bilg_dept_codg"] = fee["DeptCode"], ["bilg_dept_name"] = fee["DeptName"], ["bilg_dr_codg"] = fee["DoctorCode"], ["bilg_dr_name"] = fee["DoctorName"],
+                ["acord_dept_codg"] = fee["DeptCode"], ["acord_dept_name"] = fee["DeptName"], ["orders_dr_code"] = fee["DoctorCode"], ["orders_dr_name"] = fee["DoctorName"],
+                ["hosp_appr_flag"] = "0", ["tcmdrug_used_way"] = "", ["etip_flag"] = "0", ["etip_hosp_code"] = "", ["dscg_tkdrug_flag"] = "0", ["matn_fee_flag"] = "0",
+                ["validFlag"] = fee["ValidFlag"], ["exp_content"] = new JObject(), ["init_feedetl_sn"] = "", ["drord_no"] = fee["OrderNo"], ["memo"] = "",
+                ["rxno"] = fee["OrderNo"], ["rx_circ_flag"] = "0", ["sin_dos_dscr"] = "", ["dise_codg"] = "", ["used_frqu_dscr"] = "", ["prd_days"] = "", ["medc_way_dscr"] = "",
+            });
+        }
+        return new JObject { ["data"] = rows };
+    }
+
+    /// <summary>09010021 stores the fee rows sent to the centre.</summary>
+    static JToken InsertFee(JObject p)
+    {
+        JArray fees = p.SelectToken("fees") as JArray ?? new JArray();
+        foreach (JToken fee in fees)
+            Db.Exec("INSERT INTO BS_MedInsuFeeDetail (Hospital_Dr, Adm_Dr, MdtrtID, PersonalNO, feedetl_sn, med_list_codg, medins_list_codg, fee_ocur_time, cnt, pric, det_item_fee_sumamt) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10)",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(fee, "mdtrt_id"), Program.Str(fee, "psn_no"), Program.Str(fee, "feedetl_sn"),
+                Program.Str(fee, "med_list_codg"), Program.Str(fee, "medins_list_codg"), Program.Str(fee, "fee_ocur_time"),
+                (double)fee["cnt"], (double)fee["pric"], (double)fee["det_item_fee_sumamt"]);
+        return fees.Count;
+    }
+
+    /// <summary>09010022 stores the centre's answer for each fee row.</summary>
+    static JToken UpdateFee(JObject p)
+    {
+        int count = 0;
+        foreach (JToken row in p.SelectToken("fees") as JArray ?? new JArray())
+            count += Db.Exec("UPDATE BS_MedInsuFeeDetail SET chrgitm_lv = $p0, fulamt_ownpay_amt = $p1, overlmt_amt = $p2, preselfpay_amt = $p3, inscp_scp_amt = $p4 WHERE Hospital_Dr = $p5 AND MdtrtID = $p6 AND feedetl_sn = $p7",
+                Program.Str(row, "chrgitm_lv"), (double)row["fulamt_ownpay_amt"], (double)row["overlmt_amt"], (double)row["preselfpay_amt"], (double)row["inscp_scp_amt"],
+                Program.Str(p, "hospitalDr"), Program.Str(p, "mdtrtID"), Program.Str(row, "feedetl_sn"));
+        return count;
+    }
+
+    /// <summary>09010023 deletes the stored fee rows of a visit.</summary>
+    static JToken DeleteFee(JObject p)
+    {
+        return Db.Exec("DELETE FROM BS_MedInsuFeeDetail WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND MdtrtID = $p2",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "mdtrtID"));
+    }
+
+    /// <summary>09020002 (HIS) the diagnoses and visit info of an admission.</summary>
+    static JToken HisDiagnoses(JObject p)
+    {
+        JObject adm = Db.One("SELECT * FROM his_admission WHERE AdmID = $p0", Program.Str(p, "admID")) ?? throw new RefusedException("未找到就诊记录");
+        JArray diseinfo = Db.Query("SELECT diag_type, diaTypeCode, maindiag_flag, diag_srt_no, diag_code, diag_name, diag_dept, dise_dor_no, dise_dor_name, diag_time FROM his_diagnosis WHERE AdmID = $p0 ORDER BY diag_srt_no", Program.Str(p, "admID"));
+        JObject main = diseinfo.OfType<JObject>().FirstOrDefault(d => (string)d["maindiag_flag"] == "1");
+        return new JObject
+        {
+            ["diseinfo"] = diseinfo,
+            ["mdtrtinfo"] = new JObject
+            {
+                ["begntime"] = adm["AdmDateTime"], ["ipt_no"] = adm["AdmID"], ["medrcdno"] = adm["AdmID"], ["atddr_no"] = adm["DoctorCode"],
+                ["chfpdr_name"] = adm["DoctorName"], ["adm_dept_codg"] = adm["DeptCode"], ["adm_dept_name"] = adm["DeptName"], ["adm_bed"] = adm["BedNo"],
+                ["adm_diag_dscr"] = main?["diag_name"], ["dscg_maindiag_code"] = main?["diag_code"], ["dscg_maindiag_name"] = main?["diag_name"],
+                ["main_cond_dscr"] = "", ["coner_name"] = adm["PatName"], ["tel"] = "",
+            },
+        };
+    }
+
+    /// <summary>09020003 (HIS) the fee rows of an admission: {data: [...]}.</summary>
+    static JToken HisFees(JObject p)
+    {
+        return new JObject { ["data"] = Db.Query("SELECT * FROM his_fee WHERE AdmID = $p0 ORDER BY rowid", Program.Str(p, "admID")) };
+    }
+
+    /// <summary>09020004 (HIS) keeps the insurance registration of an admission.</summary>
+    static JToken HisReturnRegister(JObject p)
+    {
+        string mdtrtId = Program.Str(p, "output.output.result.mdtrt_id");
+        if (mdtrtId == "")
+            throw new RefusedException("缺少就诊ID");
+        Db.Exec("INSERT OR REPLACE INTO his_insu_reg VALUES ($p0, $p1, $p2, $p3, $p4, $p5)", Program.Str(p, "admID"), mdtrtId,
+            Program.Str(p, "input.input.mdtrtinfo.psn_no"), Program.Str(p, "input.input.mdtrtinfo.insutype"), Program.Str(p, "input.input.mdtrtinfo.med_type"), Program.Now());
+        return mdtrtId;
+    }
+
+    /// <summary>09020005 (HIS) drops the insurance registration of an admission.</summary>
+    static JToken HisCancelRegister(JObject p)
+    {
+        if (Db.Exec("DELETE FROM his_insu_reg WHERE AdmID = $p0", Program.Str(p, "admID")) == 0)
+            throw new RefusedException("HIS未查询到医保登记");
+        return new JObject();
     }
 }

@@ -14,3 +14,21 @@ CREATE TABLE his_admission (AdmID INTEGER PRIMARY KEY, AdmType TEXT, PatName TEX
 
 -- Insurance platform dictionaries: (Catalogue, DicType, Code, Name)
 CREATE TABLE HB_InsuDictionary (Catalogue INTEGER, DicType TEXT, Code TEXT, Name TEXT);
+
+-- Centre visits, fees and directory
+CREATE TABLE center_visit (id INTEGER PRIMARY KEY AUTOINCREMENT, mdtrt_id TEXT UNIQUE, psn_no TEXT, visit_type TEXT, insutype TEXT, med_type TEXT, begntime TEXT, endtime TEXT, ipt_otp_no TEXT, dise_codg TEXT, dise_name TEXT, insuplc_admdvs TEXT, state TEXT);
+CREATE TABLE center_fee (mdtrt_id TEXT, feedetl_sn TEXT, chrg_bchno TEXT, med_list_codg TEXT, medins_list_codg TEXT, fee_ocur_time TEXT, cnt REAL, pric REAL, det_item_fee_sumamt REAL, chrgitm_lv TEXT, med_chrgitm_type TEXT, selfpay_prop REAL, pric_uplmt_amt REAL, fulamt_ownpay_amt REAL, overlmt_amt REAL, preselfpay_amt REAL, inscp_scp_amt REAL, PRIMARY KEY (mdtrt_id, feedetl_sn));
+CREATE TABLE center_directory (med_list_codg TEXT, name TEXT, list_type TEXT, chrgitm_lv TEXT, med_chrgitm_type TEXT, selfpay_prop REAL, pric_uplmt_amt REAL, begndate TEXT, enddate TEXT);
+
+-- HIS diagnoses, fees and the insurance registration it keeps
+CREATE TABLE his_diagnosis (AdmID INTEGER, diag_type TEXT, diaTypeCode TEXT, maindiag_flag TEXT, diag_srt_no INTEGER, diag_code TEXT, diag_name TEXT, diag_dept TEXT, dise_dor_no TEXT, dise_dor_name TEXT, diag_time TEXT);
+CREATE TABLE his_fee (AdmID INTEGER, FeeID TEXT, HisCode TEXT, ItemName TEXT, Price REAL, Qty REAL, Amount REAL, FeeTime TEXT, DeptCode TEXT, DeptName TEXT, DoctorCode TEXT, DoctorName TEXT, ValidFlag TEXT, OrderNo TEXT);
+CREATE TABLE his_insu_reg (AdmID INTEGER PRIMARY KEY, MdtrtID TEXT, PsnNo TEXT, InsuType TEXT, MedType TEXT, RegTime TEXT);
+
+-- Insurance platform: registrations, patient insurance info, audit copies, fees, mappings
+CREATE TABLE BS_MedInsuRegisterInfo (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Interface_Dr TEXT, Adm_Dr TEXT, Type INTEGER, MdtrtID TEXT, PersonalNO TEXT, PatientName TEXT, MedicalType TEXT, InsuType TEXT, CertificateType TEXT, CertificateNO TEXT, InsuranceAreaCode TEXT, ExpContent TEXT, DiseasecCode TEXT, DiseasecName TEXT, ValidFlag INTEGER, RegState INTEGER, RegTime TEXT);
+CREATE TABLE MI_PatCurInsuInfo (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Adm_Dr TEXT, PersonalNO TEXT, BaseInfo TEXT, InsuInfo TEXT, IdInfo TEXT);
+CREATE TABLE MI_PatFullInsuInfo (PersonalNO TEXT PRIMARY KEY, FullInfo TEXT, UpdateTime TEXT);
+CREATE TABLE BS_DischargeAudit (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Adm_Dr TEXT, AuditType INTEGER, RegType INTEGER, Flag INTEGER, MdtrtID TEXT, Content TEXT);
+CREATE TABLE BS_MedInsuFeeDetail (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Adm_Dr TEXT, MdtrtID TEXT, PersonalNO TEXT, feedetl_sn TEXT, med_list_codg TEXT, medins_list_codg TEXT, fee_ocur_time TEXT, cnt REAL, pric REAL, det_item_fee_sumamt REAL, chrgitm_lv TEXT, fulamt_ownpay_amt REAL, overlmt_amt REAL, preselfpay_amt REAL, inscp_scp_amt REAL);
+CREATE TABLE HB_MedInsuMapRelation (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Interface_Dr TEXT, HisType INTEGER, HisCode TEXT, HisDesc TEXT, InsuCode TEXT, InsuDesc TEXT, UploadFlag INTEGER DEFAULT 0);
