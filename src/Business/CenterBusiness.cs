@@ -76,7 +76,11 @@ namespace DordaVik.Business
 
         public int cancleSettlement(TradeEnum trade, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject data = new JObject();
+            data.Add("setl_id", Global.pat.settlID);
+            data.Add("mdtrt_id", Global.pat.mdtrtID);
+            data.Add("psn_no", Global.pat.psn_no);
+            return invoke(trade, data, out outParam);
         }
 
         /// <summary>

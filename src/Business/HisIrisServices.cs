@@ -82,7 +82,10 @@ namespace DordaVik.Business
 
         public int preSettlementInfo(JObject joAdm, JObject joSetlinfo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = admParam(Global.pat);
+            param.Merge(joAdm);
+            param.Add("setlinfo", joSetlinfo);
+            return invoke("09020006", param, "HIS保存预结算信息", out outParam);
         }
 
         public int sumInsuRtnSettlInfo(JObject joSetlinfo, out JObject joSumFee, out string outParam)
@@ -92,12 +95,17 @@ namespace DordaVik.Business
 
         public int returnInpatSettlementInfo(JObject joInput, JObject joSetlinfo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = admParam(Global.pat);
+            param.Add("input", joInput);
+            param.Add("setlinfo", joSetlinfo);
+            return invoke("09020007", param, "HIS保存结算信息", out outParam);
         }
 
         public int cancleSettlementInfo(JObject joInput, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = admParam(Global.pat);
+            param.Add("input", joInput);
+            return invoke("09020008", param, "HIS取消结算信息", out outParam);
         }
 
         public int PreAnalysis(out string outParam)

@@ -159,37 +159,48 @@ namespace DordaVik.Business
 
         public int getSumFee(out string outParam)
         {
-            throw new NotImplementedException();
+            return invoke("09010024", patParam(), "获取医保费用汇总", out outParam);
         }
 
         public int convertSettlementWithInsuCode(JObject joCenterRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("output", joCenterRtn);
+            return invoke("09010025", param, "结算信息转换", out outParam);
         }
 
         public int saveSettlement(JObject joCenterRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("output", joCenterRtn);
+            return invoke("09010026", param, "保存结算信息", out outParam);
         }
 
         public int saveSettlementDetail(JObject joCenterRtn, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("output", joCenterRtn);
+            return invoke("09010027", param, "保存结算明细", out outParam);
         }
 
         public int cancleSettlement(string setl_id, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = patParam();
+            param.Add("setlID", setl_id);
+            return invoke("09010028", param, "取消结算信息", out outParam);
         }
 
         public JObject QuerySettlementInfo(JObject joSql)
         {
-            throw new NotImplementedException();
+            return QueryMappedData(joSql, "查询结算信息");
         }
 
         public JObject QueryMappedData(JObject joSql, string title)
         {
-            throw new NotImplementedException();
+            JObject joParam = new JObject();
+            joParam.Add("code", "09010050");
+            joParam.Add("params", new JArray(joSql));
+            return invoker.invokeInsuService(joParam.ToString(), title);
         }
 
         public JObject UpdateDirectoryBySelf(JObject joDirectory)

@@ -17,6 +17,11 @@ public static class Center
         ["2404"] = RegisterCancel,
         ["2301"] = FeeUpload,
         ["2302"] = FeeCancel,
+        ["2402"] = Discharge,
+        ["2405"] = DischargeCancel,
+        ["2303"] = PreSettle,
+        ["2304"] = Settle,
+        ["2305"] = SettleCancel,
     };
 
     public static JObject Handle(JObject envelope, NameValueCollection headers)
@@ -241,5 +246,108 @@ public static class Center
         string sn = Program.Str(data, "feedetl_sn");
         Db.Exec("DELETE FROM center_fee WHERE mdtrt_id = $p0 AND ($p1 = '0000' OR $p1 = '' OR feedetl_sn = $p1)", (string)visit["mdtrt_id"], sn);
         return new JObject();
+    }
+
+    /// <summary>2402 discharge registration of a registered inpatient visit.</summary>
+    static JToken Discharge(JObject env)
+    {
+        JToken info = env.SelectToken("input.dscginfo");
+        JObject visit = Visit(info);
+        if ((string)visit["visit_type"] != "I" || (string)visit["state"] != "REG")
+            throw new RefusedException("该就诊不是在院状态，不能办理出院");
+        Db.Exec("UPDATE center_visit SET state = 'DISCHARGED', endtime = $p0 WHERE mdtrt_id = $p1", Program.Str(info, "endtime"), (string)visit["mdtrt_id"]);
+        return new JObject();
+    }
+
+    /// <summary>2405 discharge cancel: only a discharged visit that is not settled.</summary>
+    static JToken DischargeCancel(JObject env)
+    {
+        JObject visit = Visit(env.SelectToken("input.data"));
+        if ((string)visit["state"] != "DISCHARGED")
+            throw new RefusedException("该就诊未出院或已结算，不能撤销出院");
+        Db.Exec("UPDATE center_visit SET state = 'REG', endtime = NULL WHERE mdtrt_id = $p0", (string)visit["mdtrt_id"]);
+        return new JObject();
+    }
+
+    /// <summary>
+    /// The settlement of a visit's uploaded fees, by one plain rule: the fund pays a share of the
+    /// in-scope amount (insurance type 310: 85%, 390: 70%, others 60%); the person pays the rest,
+    /// from the account balance first when the account is used, then in cash.
+    /// </summary>
+    static JObject Compute(JToken data, JObject visit, string setlId)
+    {
+        JObject sums = Db.One("SELECT COUNT(*) AS n, ROUND(TOTAL(det_item_fee_sumamt), 2) AS sumamt, ROUND(TOTAL(fulamt_ownpay_amt), 2) AS fulamt, ROUND(TOTAL(overlmt_amt), 2) AS overlmt, ROUND(TOTAL(preselfpay_amt), 2) AS preselfpay, ROUND(TOTAL(inscp_scp_amt), 2) AS inscp FROM center_fee WHERE mdtrt_id = $p0", (string)visit["mdtrt_id"]);
+        if ((long)sums["n"] == 0)
+            throw new RefusedException("该就诊无上传的费用明细");
+        double sumamt = (double)sums["sumamt"], inscp = (double)sums["inscp"];
+        if (Program.Str(data, "medfee_sumamt") != "" && Math.Abs(Num(data, "medfee_sumamt") - sumamt) > 0.001)
+            throw new RefusedException("医疗费总额(" + Program.Str(data, "medfee_sumamt") + ")与上传明细合计(" + sumamt + ")不符");
+        string insutype = Program.Str(data, "insutype") != "" ? Program.Str(data, "insutype") : (string)visit["insutype"];
+        double ratio = insutype == "310" ? 0.85 : insutype == "390" ? 0.7 : 0.6;
+        double fund = Math.Round(inscp * ratio, 2);
+        double psnPart = Math.Round(sumamt - fund, 2);
+        JObject person = Db.One("SELECT * FROM center_person WHERE psn_no = $p0", (string)visit["psn_no"]);
+        JObject insu = Db.One("SELECT * FROM center_insuinfo WHERE psn_no = $p0 AND insutype = $p1", (string)visit["psn_no"], insutype);
+        double balc = insu == null ? 0 : (double)insu["balc"];
+        double acct = Program.Str(data, "acct_used_flag") == "1" ? Math.Min(balc, psnPart) : 0;
+        string fundType = insutype == "390" ? "390100" : "310100";
+        return new JObject
+        {
+            ["setlinfo"] = new JObject
+            {
+                ["setl_id"] = setlId, ["mdtrt_id"] = visit["mdtrt_id"], ["psn_no"] = visit["psn_no"], ["psn_name"] = person["psn_name"],
+                ["psn_cert_type"] = person["psn_cert_type"], ["certno"] = person["certno"], ["gend"] = person["gend"], ["brdy"] = person["brdy"],
+                ["insutype"] = insutype, ["psn_type"] = insu?["psn_type"], ["med_type"] = visit["med_type"], ["insuplc_admdvs"] = visit["insuplc_admdvs"],
+                ["setl_time"] = Program.Now(), ["mdtrt_cert_type"] = Program.Str(data, "mdtrt_cert_type"),
+                ["medfee_sumamt"] = sumamt, ["fulamt_ownpay_amt"] = sums["fulamt"], ["overlmt_selfpay"] = sums["overlmt"],
+                ["preselfpay_amt"] = sums["preselfpay"], ["inscp_scp_amt"] = inscp, ["hifp_pay"] = fund, ["fund_pay_sumamt"] = fund,
+                ["psn_part_amt"] = psnPart, ["acct_pay"] = acct, ["psn_cash_pay"] = Math.Round(psnPart - acct, 2), ["hosp_part_amt"] = 0,
+                ["balc"] = Math.Round(balc - acct, 2), ["clr_way"] = "1", ["clr_type"] = visit["visit_type"].ToString() == "I" ? "21" : "11",
+            },
+            ["setldetail"] = new JArray(new JObject
+            {
+                ["fund_pay_type"] = fundType, ["inscp_scp_amt"] = inscp, ["crt_payb_lmt_amt"] = 0, ["fund_payamt"] = fund, ["setl_proc_info"] = "",
+            }),
+        };
+    }
+
+    /// <summary>2303/2206 pre-settlement: the computed settlement, recorded nowhere.</summary>
+    static JToken PreSettle(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        return Compute(data, Visit(data), "");
+    }
+
+    /// <summary>2304/2207 settlement: an inpatient visit must be discharged; the settlement is recorded.</summary>
+    static JToken Settle(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        JObject visit = Visit(data);
+        if ((string)visit["visit_type"] == "I" && (string)visit["state"] != "DISCHARGED")
+            throw new RefusedException("请先办理出院登记");
+        if ((string)visit["state"] == "SETTLED")
+            throw new RefusedException("该就诊已结算");
+        string setlId = "JS" + DateTime.Now.ToString("yyyyMMddHHmmss") + ((string)visit["mdtrt_id"]).Substring(10);
+        JObject output = Compute(data, visit, setlId);
+        Db.Exec("INSERT INTO center_setl VALUES ($p0, $p1, $p2, 'VALID', $p3, $p4, $p5)", setlId, (string)visit["mdtrt_id"], (string)visit["psn_no"], Program.Now(),
+            output["setlinfo"].ToString(), output["setldetail"].ToString());
+        Db.Exec("UPDATE center_visit SET state = 'SETTLED' WHERE mdtrt_id = $p0", (string)visit["mdtrt_id"]);
+        return output;
+    }
+
+    /// <summary>2305/2208 settlement cancel: the visit goes back to its state before settlement.</summary>
+    static JToken SettleCancel(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        JObject setl = Db.One("SELECT * FROM center_setl WHERE setl_id = $p0 AND mdtrt_id = $p1 AND state = 'VALID'", Program.Str(data, "setl_id"), Program.Str(data, "mdtrt_id"));
+        if (setl == null)
+            throw new RefusedException("未查询到有效的结算信息：" + Program.Str(data, "setl_id"));
+        JObject visit = Visit(data);
+        Db.Exec("UPDATE center_setl SET state = 'CANCELLED' WHERE setl_id = $p0", (string)setl["setl_id"]);
+        Db.Exec("UPDATE center_visit SET state = $p0 WHERE mdtrt_id = $p1", (string)visit["visit_type"] == "I" ? "DISCHARGED" : "REG", (string)visit["mdtrt_id"]);
+        JObject setlinfo = JObject.Parse((string)setl["setlinfo"]);
+        foreach (string key in new[] { "medfee_sumamt", "fund_pay_sumamt", "acct_pay", "psn_cash_pay" })
+            setlinfo[key] = -(double)setlinfo[key];
+        return new JObject { ["setlinfo"] = setlinfo };
     }
 }

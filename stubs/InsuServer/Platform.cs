@@ -20,6 +20,12 @@ public static class Platform
         ["09010021"] = InsertFee,
         ["09010022"] = UpdateFee,
         ["09010023"] = DeleteFee,
+        ["09010024"] = SumFee,
+        ["09010025"] = ConvertSettlement,
+        ["09010026"] = SaveSettlement,
+        ["09010027"] = SaveSettlementDetail,
+        ["09010028"] = CancelSettlement,
+        ["09010050"] = RunSql,
     };
 
     /// <summary>Codes whose reply carries the result's members beside errorCode.</summary>
@@ -32,6 +38,9 @@ public static class Platform
         ["09020003"] = HisFees,
         ["09020004"] = HisReturnRegister,
         ["09020005"] = HisCancelRegister,
+        ["09020006"] = HisPreSettlementInfo,
+        ["09020007"] = HisReturnSettlement,
+        ["09020008"] = HisCancelSettlement,
     };
 
     public static JObject Error(string message)
@@ -267,6 +276,99 @@ public static class Platform
     {
         if (Db.Exec("DELETE FROM his_insu_reg WHERE AdmID = $p0", Program.Str(p, "admID")) == 0)
             throw new RefusedException("HIS未查询到医保登记");
+        return new JObject();
+    }
+
+    /// <summary>09010024 the sums of a visit's uploaded fees: {data: {Sumamt, ...}}.</summary>
+    static JToken SumFee(JObject p)
+    {
+        return new JObject
+        {
+            ["data"] = Db.One("SELECT ROUND(SUM(det_item_fee_sumamt), 2) AS Sumamt, ROUND(SUM(fulamt_ownpay_amt), 2) AS FullOwnPayAmount, ROUND(SUM(overlmt_amt), 2) AS OverLimitAmount, ROUND(SUM(preselfpay_amt), 2) AS PreSelfPayAmount, ROUND(SUM(inscp_scp_amt), 2) AS InScopeAmount, COUNT(*) AS FeeCount FROM BS_MedInsuFeeDetail WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND MdtrtID = $p2",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "mdtrtID")),
+        };
+    }
+
+    /// <summary>09010025 a centre settlement reply with the names of its codes, for display.</summary>
+    static JToken ConvertSettlement(JObject p)
+    {
+        JObject setlinfo = (JObject)p.SelectToken("output.output.setlinfo")?.DeepClone() ?? throw new RefusedException("缺少结算信息");
+        setlinfo["insutype_name"] = DicName("insutype", Program.Str(setlinfo, "insutype"));
+        setlinfo["med_type_name"] = DicName("med_type", Program.Str(setlinfo, "med_type"));
+        JArray setldetail = (JArray)p.SelectToken("output.output.setldetail")?.DeepClone() ?? new JArray();
+        foreach (JObject row in setldetail.OfType<JObject>())
+            row["fund_pay_type_name"] = DicName("fund_pay_type", Program.Str(row, "fund_pay_type"));
+        return new JObject { ["setlinfo"] = setlinfo, ["setldetail"] = setldetail };
+    }
+
+    /// <summary>09010026 records a settlement (BillType 1, valid).</summary>
+    static JToken SaveSettlement(JObject p)
+    {
+        JToken s = p.SelectToken("output.output.setlinfo") ?? throw new RefusedException("缺少结算信息");
+        return Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, FullOwnPayAmount, OverLimitAmount, PreSelfPayAmount, InScopeAmount, Balance, SettlementTime, Content) VALUES ($p0, $p1, $p2, 1, 1, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17, $p18, $p19, $p20, $p21)",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), Program.Str(p, "admID"), Program.Str(s, "setl_id"), Program.Str(s, "mdtrt_id"),
+            Program.Str(s, "psn_no"), Program.Str(s, "psn_name"), Program.Str(s, "certno"), Program.Str(s, "insuplc_admdvs"), Program.Str(s, "insutype"),
+            Program.Str(s, "med_type"), (double)s["medfee_sumamt"], (double)s["fund_pay_sumamt"], (double)s["acct_pay"], (double)s["psn_cash_pay"],
+            (double)s["fulamt_ownpay_amt"], (double)s["overlmt_selfpay"], (double)s["preselfpay_amt"], (double)s["inscp_scp_amt"], (double)s["balc"],
+            Program.Str(s, "setl_time"), Json(p, "output.output"));
+    }
+
+    /// <summary>09010027 records a settlement's fund details.</summary>
+    static JToken SaveSettlementDetail(JObject p)
+    {
+        JArray rows = p.SelectToken("output.output.setldetail") as JArray ?? new JArray();
+        foreach (JToken row in rows)
+            Db.Exec("INSERT INTO BS_MedInsuSettlementDetail (Hospital_Dr, SettlementID, fund_pay_type, fund_pay_type_name, inscp_scp_amt, fund_payamt) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "output.output.setlinfo.setl_id"), Program.Str(row, "fund_pay_type"),
+                DicName("fund_pay_type", Program.Str(row, "fund_pay_type")), (double)row["inscp_scp_amt"], (double)row["fund_payamt"]);
+        return rows.Count;
+    }
+
+    /// <summary>09010028 voids a settlement and keeps its refund record (BillType -1).</summary>
+    static JToken CancelSettlement(JObject p)
+    {
+        string setlId = Program.Str(p, "setlID");
+        JObject setl = Db.One("SELECT * FROM BS_MedInsuSettlement WHERE Hospital_Dr = $p0 AND SettlementID = $p1 AND BillType = 1 AND ValidFlag = 1", Program.Str(p, "hospitalDr"), setlId);
+        if (setl == null)
+            throw new RefusedException("未查询到有效的结算记录：" + setlId);
+        Db.Exec("UPDATE BS_MedInsuSettlement SET ValidFlag = 0 WHERE ID = $p0", (long)setl["ID"]);
+        return Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, SettlementTime) SELECT Hospital_Dr, Interface_Dr, Adm_Dr, -1, 0, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, -Sumamt, -FundPaySumamt, -AcctPay, -PsnCashPay, $p1 FROM BS_MedInsuSettlement WHERE ID = $p0",
+            (long)setl["ID"], Program.Now());
+    }
+
+    /// <summary>09010050 runs the given query on the platform's tables: {data: [rows]}.</summary>
+    static JToken RunSql(JObject p)
+    {
+        string sql = Program.Str(p, "sqlStr").Trim();
+        if (!sql.StartsWith("SELECT", StringComparison.OrdinalIgnoreCase))
+            throw new RefusedException("只允许查询语句");
+        return new JObject { ["data"] = Db.Query(sql) };
+    }
+
+    /// <summary>09020006 (HIS) keeps the latest pre-settlement of an admission.</summary>
+    static JToken HisPreSettlementInfo(JObject p)
+    {
+        Db.Exec("DELETE FROM his_presettlement WHERE AdmID = $p0", Program.Str(p, "admID"));
+        Db.Exec("INSERT INTO his_presettlement VALUES ($p0, $p1, $p2, $p3, $p4)", Program.Str(p, "admID"), Program.Str(p, "billID"), Program.Str(p, "recordID"), Json(p, "setlinfo"), Program.Now());
+        return new JObject();
+    }
+
+    /// <summary>09020007 (HIS) records the settlement of an admission and issues its invoice number.</summary>
+    static JToken HisReturnSettlement(JObject p)
+    {
+        JToken s = p.SelectToken("setlinfo") ?? throw new RefusedException("缺少结算信息");
+        long id = Db.Insert("INSERT INTO his_settlement (AdmID, SetlID, Sumamt, FundPay, AcctPay, CashPay, State, SetlTime) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, 'VALID', $p6)",
+            Program.Str(p, "admID"), Program.Str(s, "setl_id"), (double)s["medfee_sumamt"], (double)s["fund_pay_sumamt"], (double)s["acct_pay"], (double)s["psn_cash_pay"], Program.Now());
+        string invoiceNo = "FP" + id.ToString().PadLeft(8, '0');
+        Db.Exec("UPDATE his_settlement SET InvoiceNo = $p0 WHERE ID = $p1", invoiceNo, id);
+        return new JObject { ["admID"] = Program.Str(p, "admID"), ["invoiceNo"] = invoiceNo, ["cashPay"] = s["psn_cash_pay"] };
+    }
+
+    /// <summary>09020008 (HIS) cancels the valid settlement of an admission.</summary>
+    static JToken HisCancelSettlement(JObject p)
+    {
+        if (Db.Exec("UPDATE his_settlement SET State = 'CANCELLED' WHERE AdmID = $p0 AND State = 'VALID'", Program.Str(p, "admID")) == 0)
+            throw new RefusedException("HIS未查询到有效的结算记录");
         return new JObject();
     }
 }

@@ -15,19 +15,30 @@ namespace DordaVik.Tests
 
         public static void Answers<T>(Action<T> set = null, bool confirm = true) where T : Form
         {
+            Answers<T>(f => true, form =>
+            {
+                set?.Invoke(form);
+                (confirm ? form.AcceptButton : form.CancelButton).PerformClick();
+            });
+        }
+
+        /// <summary>Answers the next message box with the given button.</summary>
+        public static void AnswersMessageBox(DialogResult result)
+        {
+            Answers<Form>(f => f.GetType().Name.Contains("MessageBox"), form => form.DialogResult = result);
+        }
+
+        static void Answers<T>(Func<T, bool> match, Action<T> answer) where T : Form
+        {
             int mine = generation;
             Thread thread = new Thread(() =>
             {
                 for (int i = 0; i < 300 && mine == generation; i++)
                 {
                     Thread.Sleep(100);
-                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && match(f));
                     if (form == null) continue;
-                    form.BeginInvoke(new Action(() =>
-                    {
-                        set?.Invoke(form);
-                        (confirm ? form.AcceptButton : form.CancelButton).PerformClick();
-                    }));
+                    form.BeginInvoke(new Action(() => answer(form)));
                     return;
                 }
             });

@@ -32,3 +32,14 @@ CREATE TABLE MI_PatFullInsuInfo (PersonalNO TEXT PRIMARY KEY, FullInfo TEXT, Upd
 CREATE TABLE BS_DischargeAudit (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Adm_Dr TEXT, AuditType INTEGER, RegType INTEGER, Flag INTEGER, MdtrtID TEXT, Content TEXT);
 CREATE TABLE BS_MedInsuFeeDetail (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Adm_Dr TEXT, MdtrtID TEXT, PersonalNO TEXT, feedetl_sn TEXT, med_list_codg TEXT, medins_list_codg TEXT, fee_ocur_time TEXT, cnt REAL, pric REAL, det_item_fee_sumamt REAL, chrgitm_lv TEXT, fulamt_ownpay_amt REAL, overlmt_amt REAL, preselfpay_amt REAL, inscp_scp_amt REAL);
 CREATE TABLE HB_MedInsuMapRelation (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr TEXT, Interface_Dr TEXT, HisType INTEGER, HisCode TEXT, HisDesc TEXT, InsuCode TEXT, InsuDesc TEXT, UploadFlag INTEGER DEFAULT 0);
+
+-- Centre settlements
+CREATE TABLE center_setl (setl_id TEXT PRIMARY KEY, mdtrt_id TEXT, psn_no TEXT, state TEXT, setl_time TEXT, setlinfo TEXT, setldetail TEXT);
+
+-- HIS settlements
+CREATE TABLE his_presettlement (AdmID TEXT, BillID TEXT, RecordID TEXT, SetlInfo TEXT, UpdateTime TEXT);
+CREATE TABLE his_settlement (ID INTEGER PRIMARY KEY AUTOINCREMENT, AdmID TEXT, SetlID TEXT, InvoiceNo TEXT, Sumamt REAL, FundPay REAL, AcctPay REAL, CashPay REAL, State TEXT, SetlTime TEXT);
+
+-- Insurance platform settlements
+CREATE TABLE BS_MedInsuSettlement (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr INTEGER, Interface_Dr INTEGER, Adm_Dr TEXT, BillType INTEGER, ValidFlag INTEGER, SettlementID TEXT, MdtrtID TEXT, PersonalNO TEXT, PatientName TEXT, CertificateNO TEXT, insuplc_admdvs TEXT, InsuType TEXT, MedicalType TEXT, Sumamt REAL, FundPaySumamt REAL, AcctPay REAL, PsnCashPay REAL, FullOwnPayAmount REAL, OverLimitAmount REAL, PreSelfPayAmount REAL, InScopeAmount REAL, Balance REAL, SettlementTime TEXT, Content TEXT);
+CREATE TABLE BS_MedInsuSettlementDetail (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr INTEGER, SettlementID TEXT, fund_pay_type TEXT, fund_pay_type_name TEXT, inscp_scp_amt REAL, fund_payamt REAL);

@@ -54,3 +54,6 @@ INSERT INTO HB_InsuDictionary VALUES
  (2, 'psn_setlway', '01', '按项目结算'), (2, 'psn_setlway', '02', '按定额结算'),
  (2, 'ipt_type', '1', '普通入院'), (2, 'ipt_type', '2', '急诊入院'),
  (2, 'dise', 'M03900', '高血压'), (2, 'dise', 'M01600', '糖尿病');
+INSERT INTO HB_InsuDictionary VALUES
+ (2, 'fund_pay_type', '310100', '职工基本医疗保险统筹基金'), (2, 'fund_pay_type', '390100', '城乡居民基本医疗保险基金'),
+ (2, 'fund_pay_type', '310200', '职工基本医疗保险个人账户基金');
