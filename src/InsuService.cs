@@ -3,6 +3,7 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using DordaVik.Business;
 using DordaVik.Common;
+using DordaVik.Entity;
 using DordaVik.Forms;
 using DordaVik.Helper;
 using DordaVik.Variables;
@@ -49,6 +50,29 @@ namespace DordaVik
                 Global.writeLog("InsuService.Invoke", inParam, output + ex);
                 return output;
             }
+        }
+
+        /// <summary>
+        /// 门诊挂号：读卡与登记界面，2201 挂号，就诊ID写入登记结果后上传就诊信息（2203A）
+        /// </summary>
+        private string outpatientRegister()
+        {
+            CallResult rs = new ReadPatientProcess().Process(new JObject());
+            if (!rs.Success) return rs.Data;
+            JObject reg = JObject.Parse(rs.Data);
+            JObject input = new JObject();
+            input.Add("data", reg["data"]);
+            JObject output = new InvokeHelper().invokeCenterService(TradeEnum.OutpatientReg, input);
+            string errMsg;
+            if (JsonHelper.parseCenterRtnValue(output, out errMsg) != 0)
+            {
+                return JsonHelper.setExceptionJson(-1, "门诊挂号失败", errMsg).ToString();
+            }
+            Global.pat.mdtrtID = JsonHelper.getDestValue(output, "output.data.mdtrt_id");
+            reg["mdtrtinfo"]["mdtrt_id"] = Global.pat.mdtrtID;
+            reg["settlement"]["mdtrt_id"] = Global.pat.mdtrtID;
+            rs = new OPAdmUploadProcess().Process(reg);
+            return rs.Success ? reg.ToString() : rs.Data;
         }
 
         private string run(HisMainBusiness hBus, string businessType, JObject joInParam)
@@ -111,10 +135,17 @@ namespace DordaVik
                 case "IPQuerySettlement":
                     return new IPQuerySettlementProcess().Process(joInParam).Data;
                 case "M2":
+                    hBus.GetRegPatInfo(businessType, joInParam, out Global.pat);
+                    return outpatientRegister();
                 case "M3":
+                    return new OPFeeUploadProcess().Process(joInParam).Data;
                 case "M3C":
+                    return new OPFeeUploadCancelProcess().Process(joInParam).Data;
                 case "M4":
+                    return new OPPreSettlementProcess().Process(insuAdmObj).Data;
                 case "M5":
+                    hBus.GetSettlementHisInfo(businessType, joInParam, out Global.pat);
+                    return new OPSettlementProcess(joInParam).Process(insuAdmObj).Data;
                 case "PreAndInProcessAnalysis":
                     throw new NotImplementedException();
                 case "SettleBillPrint":

@@ -77,7 +77,10 @@ namespace DordaVik.Business
 
         public int preSettlement(JObject joSettlIn, JObject joSetlinfo, out string outParam)
         {
-            throw new NotImplementedException();
+            JObject param = admParam(Global.pat);
+            param.Add("input", joSettlIn);
+            param.Add("setlinfo", joSetlinfo);
+            return invoke("09020009", param, "HIS保存门诊预结算信息", out outParam);
         }
 
         public int preSettlementInfo(JObject joAdm, JObject joSetlinfo, out string outParam)
@@ -88,9 +91,28 @@ namespace DordaVik.Business
             return invoke("09020006", param, "HIS保存预结算信息", out outParam);
         }
 
+        /// <summary>
+        /// 核对结算勾稽关系：基金支付、个人账户、个人现金与医院负担之和等于医疗费总额
+        /// </summary>
         public int sumInsuRtnSettlInfo(JObject joSetlinfo, out JObject joSumFee, out string outParam)
         {
-            throw new NotImplementedException();
+            outParam = "";
+            joSumFee = new JObject();
+            decimal total = 0;
+            foreach (string key in new[] { "fund_pay_sumamt", "acct_pay", "psn_cash_pay", "hosp_part_amt" })
+            {
+                decimal part = decimal.Parse("0" + JsonHelper.getDestValue(joSetlinfo, key), System.Globalization.CultureInfo.InvariantCulture);
+                joSumFee.Add(key, part);
+                total += part;
+            }
+            decimal sumamt = decimal.Parse("0" + JsonHelper.getDestValue(joSetlinfo, "medfee_sumamt"), System.Globalization.CultureInfo.InvariantCulture);
+            joSumFee.Add("medfee_sumamt", sumamt);
+            if (total != sumamt)
+            {
+                outParam = "医疗费总额(" + sumamt + ")与各项支付之和(" + total + ")不一致";
+                return -1;
+            }
+            return 0;
         }
 
         public int returnInpatSettlementInfo(JObject joInput, JObject joSetlinfo, out string outParam)

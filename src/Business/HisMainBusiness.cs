@@ -1594,6 +1594,7 @@ namespace DordaVik.Business
                 switch (businessType)
                 {
                     case "M2":
+                        pat.adm_Dr = Int32.Parse(JsonHelper.getDestValue(joInparam, "params[0].admID"));
                         break;
                     case "M2C":
                         break;

@@ -33,21 +33,26 @@ namespace DordaVik.Forms
         public InpatientRegistration(int catalogue)
         {
             InitializeComponent();
-            MIIrisServices mIS = new MIIrisServices();
-            bind(dblkcbxInsuranceType, mIS.queryDictionary(catalogue, "insutype"));
-            bind(dblkcbxMedicalType, mIS.queryDictionary(catalogue, "med_type"));
-            bind(dblkcbxSettelmentWay, mIS.queryDictionary(catalogue, "psn_setlway"));
-            bind(dblkcbxExitway, mIS.queryDictionary(catalogue, "ipt_type"));
-            DataTable dtDisease = mIS.queryDictionary(catalogue, "dise");
-            DataRow none = dtDisease.NewRow();
-            none["Code"] = "";
-            none["Name"] = "";
-            dtDisease.Rows.InsertAt(none, 0);
-            bind(dblkcbxDisease, dtDisease);
+            bind(dblkcbxInsuranceType, catalogue, "insutype");
+            bind(dblkcbxMedicalType, catalogue, "med_type");
+            bind(dblkcbxSettelmentWay, catalogue, "psn_setlway");
+            bind(dblkcbxExitway, catalogue, "ipt_type");
+            bind(dblkcbxDisease, catalogue, "dise");
         }
 
-        private static void bind(ComboBox comboBox, DataTable dt)
+        /// <summary>
+        /// 下拉列表绑定医保平台字典（Code、Name）；病种列表首行为空（不选病种）
+        /// </summary>
+        internal static void bind(ComboBox comboBox, int catalogue, string dicType)
         {
+            DataTable dt = new MIIrisServices().queryDictionary(catalogue, dicType);
+            if (dicType == "dise")
+            {
+                DataRow none = dt.NewRow();
+                none["Code"] = "";
+                none["Name"] = "";
+                dt.Rows.InsertAt(none, 0);
+            }
             comboBox.DisplayMember = "Name";
             comboBox.ValueMember = "Code";
             comboBox.DataSource = dt;

@@ -22,6 +22,12 @@ public static class Center
         ["2303"] = PreSettle,
         ["2304"] = Settle,
         ["2305"] = SettleCancel,
+        ["2201"] = OutpatientRegister,
+        ["2203A"] = OutpatientVisitUpload,
+        ["2204"] = FeeUpload,
+        ["2205"] = FeeCancel,
+        ["2206"] = PreSettle,
+        ["2207"] = Settle,
     };
 
     public static JObject Handle(JObject envelope, NameValueCollection headers)
@@ -349,5 +355,27 @@ public static class Center
         foreach (string key in new[] { "medfee_sumamt", "fund_pay_sumamt", "acct_pay", "psn_cash_pay" })
             setlinfo[key] = -(double)setlinfo[key];
         return new JObject { ["setlinfo"] = setlinfo };
+    }
+
+    /// <summary>2201 outpatient registration: opens an outpatient visit (mdtrt_id MZ…).</summary>
+    static JToken OutpatientRegister(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        string mdtrtId = OpenVisit("O", data, Program.Str(data, "ipt_otp_no"));
+        return new JObject { ["data"] = new JObject { ["mdtrt_id"] = mdtrtId, ["psn_no"] = Program.Str(data, "psn_no"), ["ipt_otp_no"] = Program.Str(data, "ipt_otp_no") } };
+    }
+
+    /// <summary>2203A outpatient visit info: medical type and disease of a registered visit.</summary>
+    static JToken OutpatientVisitUpload(JObject env)
+    {
+        JToken info = env.SelectToken("input.mdtrtinfo");
+        JObject visit = Visit(info);
+        if ((string)visit["state"] != "REG")
+            throw new RefusedException("该就诊已结算，不能修改就诊信息");
+        if (Program.Str(info, "med_type") == "")
+            throw new RefusedException("医疗类别不能为空");
+        Db.Exec("UPDATE center_visit SET med_type = $p0, dise_codg = $p1, dise_name = $p2 WHERE mdtrt_id = $p3",
+            Program.Str(info, "med_type"), Program.Str(info, "dise_codg"), Program.Str(info, "dise_name"), (string)visit["mdtrt_id"]);
+        return new JObject();
     }
 }

@@ -41,6 +41,7 @@ public static class Platform
         ["09020006"] = HisPreSettlementInfo,
         ["09020007"] = HisReturnSettlement,
         ["09020008"] = HisCancelSettlement,
+        ["09020009"] = HisPreSettlementInfo,
     };
 
     public static JObject Error(string message)
@@ -79,6 +80,16 @@ public static class Platform
         long id = Db.Insert("INSERT INTO MI_Iris_SignRecord (Hospital_Dr, Interface_Dr, SignNo, UserCode, UserName, Mac, SignTime) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6)",
             Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), signNo, Program.Str(p, "userCode"), Program.Str(p, "userName"), Program.Str(p, "mac"), Program.Now());
         return new JObject { ["ID"] = id };
+    }
+
+    static JObject Id(long id)
+    {
+        return new JObject { ["ID"] = id };
+    }
+
+    static JObject Count(int count)
+    {
+        return new JObject { ["count"] = count };
     }
 
     static string DicName(string dicType, string code)
@@ -126,8 +137,8 @@ public static class Platform
     /// <summary>09010011 the insurance info this admission uses.</summary>
     static JToken InsertPatCurInsuInfo(JObject p)
     {
-        return Db.Insert("INSERT INTO MI_PatCurInsuInfo (Hospital_Dr, Adm_Dr, PersonalNO, BaseInfo, InsuInfo, IdInfo) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
-            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "baseinfo.psn_no"), Json(p, "baseinfo"), Json(p, "insuinfo"), Json(p, "idinfo"));
+        return Id(Db.Insert("INSERT INTO MI_PatCurInsuInfo (Hospital_Dr, Adm_Dr, PersonalNO, BaseInfo, InsuInfo, IdInfo) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "baseinfo.psn_no"), Json(p, "baseinfo"), Json(p, "insuinfo"), Json(p, "idinfo")));
     }
 
     /// <summary>09010012 the registration: the 2401 request and the centre's reply.</summary>
@@ -138,12 +149,12 @@ public static class Platform
         if (mdtrtId == "")
             throw new RefusedException("缺少就诊ID");
         string exp = Program.Str(p, "output.ExpContent");
-        return Db.Insert("INSERT INTO BS_MedInsuRegisterInfo (Hospital_Dr, Interface_Dr, Adm_Dr, Type, MdtrtID, PersonalNO, PatientName, MedicalType, InsuType, CertificateType, CertificateNO, InsuranceAreaCode, ExpContent, DiseasecCode, DiseasecName, ValidFlag, RegState, RegTime) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17)",
+        return Id(Db.Insert("INSERT INTO BS_MedInsuRegisterInfo (Hospital_Dr, Interface_Dr, Adm_Dr, Type, MdtrtID, PersonalNO, PatientName, MedicalType, InsuType, CertificateType, CertificateNO, InsuranceAreaCode, ExpContent, DiseasecCode, DiseasecName, ValidFlag, RegState, RegTime) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17)",
             Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), Program.Str(p, "admID"), Program.Str(p, "output.type"), mdtrtId,
             Program.Str(info, "psn_no"), Program.Str(info, "psn_name"), Program.Str(info, "med_type"), Program.Str(info, "insutype"),
             Program.Str(info, "mdtrt_cert_type"), Program.Str(info, "mdtrt_cert_no"), Program.Str(info, "insuplc_admdvs"),
             exp != "" ? exp : Json(info, "exp_content"), Program.Str(info, "dise_codg"), Program.Str(info, "dise_name"),
-            Program.Str(p, "output.validflag"), Program.Str(p, "output.regstate"), Program.Now());
+            Program.Str(p, "output.validflag"), Program.Str(p, "output.regstate"), Program.Now()));
     }
 
     /// <summary>09010013 the person's full insurance info (kept per person).</summary>
@@ -153,15 +164,15 @@ public static class Platform
         if (psnNo == "")
             throw new RefusedException("缺少人员编号");
         Db.Exec("INSERT OR REPLACE INTO MI_PatFullInsuInfo VALUES ($p0, $p1, $p2)", psnNo, Json(p, "output"), Program.Now());
-        return psnNo;
+        return new JObject { ["psn_no"] = psnNo };
     }
 
     /// <summary>09010014 a copy of a registration kept for the fee audit.</summary>
     static JToken SaveDischargeAudit(JObject p)
     {
-        return Db.Insert("INSERT INTO BS_DischargeAudit (Hospital_Dr, Adm_Dr, AuditType, RegType, Flag, MdtrtID, Content) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6)",
+        return Id(Db.Insert("INSERT INTO BS_DischargeAudit (Hospital_Dr, Adm_Dr, AuditType, RegType, Flag, MdtrtID, Content) VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6)",
             Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "auditType"), Program.Str(p, "regType"), Program.Str(p, "flag"),
-            Program.Str(p, "mdtrtID"), Json(p, "input"));
+            Program.Str(p, "mdtrtID"), Json(p, "input")));
     }
 
     /// <summary>09010015 the valid registration of an admission: {data: {...}}.</summary>
@@ -214,7 +225,7 @@ public static class Platform
                 Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(fee, "mdtrt_id"), Program.Str(fee, "psn_no"), Program.Str(fee, "feedetl_sn"),
                 Program.Str(fee, "med_list_codg"), Program.Str(fee, "medins_list_codg"), Program.Str(fee, "fee_ocur_time"),
                 (double)fee["cnt"], (double)fee["pric"], (double)fee["det_item_fee_sumamt"]);
-        return fees.Count;
+        return Count(fees.Count);
     }
 
     /// <summary>09010022 stores the centre's answer for each fee row.</summary>
@@ -225,14 +236,14 @@ public static class Platform
             count += Db.Exec("UPDATE BS_MedInsuFeeDetail SET chrgitm_lv = $p0, fulamt_ownpay_amt = $p1, overlmt_amt = $p2, preselfpay_amt = $p3, inscp_scp_amt = $p4 WHERE Hospital_Dr = $p5 AND MdtrtID = $p6 AND feedetl_sn = $p7",
                 Program.Str(row, "chrgitm_lv"), (double)row["fulamt_ownpay_amt"], (double)row["overlmt_amt"], (double)row["preselfpay_amt"], (double)row["inscp_scp_amt"],
                 Program.Str(p, "hospitalDr"), Program.Str(p, "mdtrtID"), Program.Str(row, "feedetl_sn"));
-        return count;
+        return Count(count);
     }
 
     /// <summary>09010023 deletes the stored fee rows of a visit.</summary>
     static JToken DeleteFee(JObject p)
     {
-        return Db.Exec("DELETE FROM BS_MedInsuFeeDetail WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND MdtrtID = $p2",
-            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "mdtrtID"));
+        return Count(Db.Exec("DELETE FROM BS_MedInsuFeeDetail WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND MdtrtID = $p2",
+            Program.Str(p, "hospitalDr"), Program.Str(p, "admID"), Program.Str(p, "mdtrtID")));
     }
 
     /// <summary>09020002 (HIS) the diagnoses and visit info of an admission.</summary>
@@ -268,7 +279,7 @@ public static class Platform
             throw new RefusedException("缺少就诊ID");
         Db.Exec("INSERT OR REPLACE INTO his_insu_reg VALUES ($p0, $p1, $p2, $p3, $p4, $p5)", Program.Str(p, "admID"), mdtrtId,
             Program.Str(p, "input.input.mdtrtinfo.psn_no"), Program.Str(p, "input.input.mdtrtinfo.insutype"), Program.Str(p, "input.input.mdtrtinfo.med_type"), Program.Now());
-        return mdtrtId;
+        return new JObject { ["mdtrt_id"] = mdtrtId };
     }
 
     /// <summary>09020005 (HIS) drops the insurance registration of an admission.</summary>
@@ -305,12 +316,12 @@ public static class Platform
     static JToken SaveSettlement(JObject p)
     {
         JToken s = p.SelectToken("output.output.setlinfo") ?? throw new RefusedException("缺少结算信息");
-        return Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, FullOwnPayAmount, OverLimitAmount, PreSelfPayAmount, InScopeAmount, Balance, SettlementTime, Content) VALUES ($p0, $p1, $p2, 1, 1, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17, $p18, $p19, $p20, $p21)",
+        return Id(Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, FullOwnPayAmount, OverLimitAmount, PreSelfPayAmount, InScopeAmount, Balance, SettlementTime, Content) VALUES ($p0, $p1, $p2, 1, 1, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10, $p11, $p12, $p13, $p14, $p15, $p16, $p17, $p18, $p19, $p20, $p21)",
             Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), Program.Str(p, "admID"), Program.Str(s, "setl_id"), Program.Str(s, "mdtrt_id"),
             Program.Str(s, "psn_no"), Program.Str(s, "psn_name"), Program.Str(s, "certno"), Program.Str(s, "insuplc_admdvs"), Program.Str(s, "insutype"),
             Program.Str(s, "med_type"), (double)s["medfee_sumamt"], (double)s["fund_pay_sumamt"], (double)s["acct_pay"], (double)s["psn_cash_pay"],
             (double)s["fulamt_ownpay_amt"], (double)s["overlmt_selfpay"], (double)s["preselfpay_amt"], (double)s["inscp_scp_amt"], (double)s["balc"],
-            Program.Str(s, "setl_time"), Json(p, "output.output"));
+            Program.Str(s, "setl_time"), Json(p, "output.output")));
     }
 
     /// <summary>09010027 records a settlement's fund details.</summary>
@@ -321,7 +332,7 @@ public static class Platform
             Db.Exec("INSERT INTO BS_MedInsuSettlementDetail (Hospital_Dr, SettlementID, fund_pay_type, fund_pay_type_name, inscp_scp_amt, fund_payamt) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
                 Program.Str(p, "hospitalDr"), Program.Str(p, "output.output.setlinfo.setl_id"), Program.Str(row, "fund_pay_type"),
                 DicName("fund_pay_type", Program.Str(row, "fund_pay_type")), (double)row["inscp_scp_amt"], (double)row["fund_payamt"]);
-        return rows.Count;
+        return Count(rows.Count);
     }
 
     /// <summary>09010028 voids a settlement and keeps its refund record (BillType -1).</summary>
@@ -332,8 +343,8 @@ public static class Platform
         if (setl == null)
             throw new RefusedException("未查询到有效的结算记录：" + setlId);
         Db.Exec("UPDATE BS_MedInsuSettlement SET ValidFlag = 0 WHERE ID = $p0", (long)setl["ID"]);
-        return Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, SettlementTime) SELECT Hospital_Dr, Interface_Dr, Adm_Dr, -1, 0, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, -Sumamt, -FundPaySumamt, -AcctPay, -PsnCashPay, $p1 FROM BS_MedInsuSettlement WHERE ID = $p0",
-            (long)setl["ID"], Program.Now());
+        return Id(Db.Insert("INSERT INTO BS_MedInsuSettlement (Hospital_Dr, Interface_Dr, Adm_Dr, BillType, ValidFlag, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, SettlementTime) SELECT Hospital_Dr, Interface_Dr, Adm_Dr, -1, 0, SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, insuplc_admdvs, InsuType, MedicalType, -Sumamt, -FundPaySumamt, -AcctPay, -PsnCashPay, $p1 FROM BS_MedInsuSettlement WHERE ID = $p0",
+            (long)setl["ID"], Program.Now()));
     }
 
     /// <summary>09010050 runs the given query on the platform's tables: {data: [rows]}.</summary>
