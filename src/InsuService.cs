@@ -147,7 +147,14 @@ namespace DordaVik
                     hBus.GetSettlementHisInfo(businessType, joInParam, out Global.pat);
                     return new OPSettlementProcess(joInParam).Process(insuAdmObj).Data;
                 case "PreAndInProcessAnalysis":
-                    throw new NotImplementedException();
+                    hBus.GetAgentFunHisInfo(businessType, joInParam, out Global.pat);
+                    string trigScen = JsonHelper.getDestValue(joInParam, "params[0].trig_scen");
+                    string analysis;
+                    if ((trigScen == "" ? hBus.InProcessAnalysis(out analysis) : hBus.PreAnalysis(trigScen, "", out analysis)) != 0)
+                    {
+                        return JsonHelper.setExceptionJson(-1, "事前事中分析", analysis).ToString();
+                    }
+                    return JsonHelper.setIrisReturnValue(0, "事前事中分析通过", null).ToString();
                 case "SettleBillPrint":
                     return new SettleBillPrintProcess().Process(joInParam).Data;
                 case "BasicData":

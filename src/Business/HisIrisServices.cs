@@ -130,9 +130,14 @@ namespace DordaVik.Business
             return invoke("09020008", param, "HIS取消结算信息", out outParam);
         }
 
+        /// <summary>
+        /// 获取事前事中分析所需的患者、诊断与医嘱信息
+        /// </summary>
         public int PreAnalysis(out string outParam)
         {
-            throw new NotImplementedException();
+            if (invoke("09020010", admParam(Global.pat), "获取事前事中分析信息", out outParam) != 0) return -1;
+            outParam = JsonHelper.getDestValue(JObject.Parse(outParam), "result");
+            return 0;
         }
     }
 }

@@ -6,6 +6,9 @@ namespace InsuServer;
 /// <summary>The insurance centre: one handler per trade number (infno).</summary>
 public static class Center
 {
+    /// <summary>The analysis warns of any single order whose amount is above this.</summary>
+    const double WarnAmount = 400;
+
     static readonly Dictionary<string, Func<JObject, JToken>> trades = new Dictionary<string, Func<JObject, JToken>>
     {
         ["9001"] = SignIn,
@@ -28,6 +31,9 @@ public static class Center
         ["2205"] = FeeCancel,
         ["2206"] = PreSettle,
         ["2207"] = Settle,
+        ["3101"] = Analyse,
+        ["3102"] = Analyse,
+        ["3103"] = AnalysisFeedback,
     };
 
     public static JObject Handle(JObject envelope, NameValueCollection headers)
@@ -376,6 +382,47 @@ public static class Center
             throw new RefusedException("医疗类别不能为空");
         Db.Exec("UPDATE center_visit SET med_type = $p0, dise_codg = $p1, dise_name = $p2 WHERE mdtrt_id = $p3",
             Program.Str(info, "med_type"), Program.Str(info, "dise_codg"), Program.Str(info, "dise_name"), (string)visit["mdtrt_id"]);
+        return new JObject();
+    }
+
+    /// <summary>
+    /// 3101/3102 pre- and in-process analysis. One plain rule: an order above WarnAmount raises a
+    /// warning (jr_id). Data without any order cannot be analysed: the output holds no result.
+    /// </summary>
+    static JToken Analyse(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        JArray orders = new JArray(data?.SelectTokens("fsi_encounter_dtos[*].fsi_order_dtos[*]") ?? Enumerable.Empty<JToken>());
+        if (orders.Count == 0)
+            return new JObject();
+        JArray result = new JArray();
+        foreach (JToken order in orders.Where(o => Num(o, "sumamt") > WarnAmount))
+        {
+            string content = "【" + Program.Str(order, "hilist_name") + "】单项金额" + Num(order, "sumamt") + "元，超过" + WarnAmount + "元";
+            long id = Db.Insert("INSERT INTO center_warn (mdtrt_id, psn_no, trig_scen, rule_name, vola_cont, vola_amt, state) VALUES ($p0, $p1, $p2, '单项费用超限', $p3, $p4, 'ISSUED')",
+                Program.Str(data, "curr_mdtrt_id"), Program.Str(data, "patn_id"), Program.Str(data, "trig_scen"), content, Num(order, "sumamt"));
+            string jrId = "JR" + id.ToString().PadLeft(8, '0');
+            Db.Exec("UPDATE center_warn SET jr_id = $p0 WHERE id = $p1", jrId, id);
+            result.Add(new JObject
+            {
+                ["jr_id"] = jrId, ["rule_id"] = "R001", ["rule_name"] = "单项费用超限", ["vola_cont"] = content,
+                ["patn_id"] = Program.Str(data, "patn_id"), ["mdtrt_id"] = Program.Str(data, "curr_mdtrt_id"),
+                ["vola_amt"] = Num(order, "sumamt"), ["sev_deg"] = "2", ["vola_bhvr_type"] = "1",
+            });
+        }
+        return new JObject { ["result"] = result };
+    }
+
+    /// <summary>3103 analysis feedback: each warning named must have been issued, and is marked handled.</summary>
+    static JToken AnalysisFeedback(JObject env)
+    {
+        JArray warns = env.SelectToken("input.data.warns") as JArray ?? throw new RefusedException("反馈内容为空");
+        foreach (JToken warn in warns)
+        {
+            if (Db.Exec("UPDATE center_warn SET state = 'HANDLED', dspo_way = $p0, dspo_way_rea = $p1 WHERE jr_id = $p2 AND state = 'ISSUED'",
+                Program.Str(warn, "dspo_way"), Program.Str(warn, "dspo_way_rea"), Program.Str(warn, "warn_rslt_id")) == 0)
+                throw new RefusedException("未查询到待处理的警示信息：" + Program.Str(warn, "warn_rslt_id"));
+        }
         return new JObject();
     }
 }

@@ -42,6 +42,7 @@ public static class Platform
         ["09020007"] = HisReturnSettlement,
         ["09020008"] = HisCancelSettlement,
         ["09020009"] = HisPreSettlementInfo,
+        ["09020010"] = HisAnalysisData,
     };
 
     public static JObject Error(string message)
@@ -381,5 +382,18 @@ public static class Platform
         if (Db.Exec("UPDATE his_settlement SET State = 'CANCELLED' WHERE AdmID = $p0 AND State = 'VALID'", Program.Str(p, "admID")) == 0)
             throw new RefusedException("HIS未查询到有效的结算记录");
         return new JObject();
+    }
+
+    /// <summary>09020010 (HIS) what the analysis looks at: the patient, diagnoses and orders of an admission.</summary>
+    static JToken HisAnalysisData(JObject p)
+    {
+        JObject patient = Db.One("SELECT a.*, r.MdtrtID, r.PsnNo, r.InsuType FROM his_admission a LEFT JOIN his_insu_reg r ON r.AdmID = a.AdmID WHERE a.AdmID = $p0", Program.Str(p, "admID"))
+            ?? throw new RefusedException("未找到就诊记录：" + Program.Str(p, "admID"));
+        return new JObject
+        {
+            ["patient"] = patient,
+            ["diagnoses"] = Db.Query("SELECT diag_type, maindiag_flag, diag_code, diag_name, diag_dept, dise_dor_no, dise_dor_name, diag_time FROM his_diagnosis WHERE AdmID = $p0", Program.Str(p, "admID")),
+            ["orders"] = Db.Query("SELECT FeeID AS rx_id, HisCode AS hilist_code, ItemName AS hilist_name, Qty AS cnt, Price AS pric, Amount AS sumamt, OrderNo AS drord_no, DoctorCode AS dr_code, DeptCode AS dept_code, FeeTime AS sbmt_time FROM his_fee WHERE AdmID = $p0 AND ValidFlag = 'Y'", Program.Str(p, "admID")),
+        };
     }
 }

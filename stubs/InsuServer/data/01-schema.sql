@@ -43,3 +43,6 @@ CREATE TABLE his_settlement (ID INTEGER PRIMARY KEY AUTOINCREMENT, AdmID TEXT, S
 -- Insurance platform settlements
 CREATE TABLE BS_MedInsuSettlement (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr INTEGER, Interface_Dr INTEGER, Adm_Dr TEXT, BillType INTEGER, ValidFlag INTEGER, SettlementID TEXT, MdtrtID TEXT, PersonalNO TEXT, PatientName TEXT, CertificateNO TEXT, insuplc_admdvs TEXT, InsuType TEXT, MedicalType TEXT, Sumamt REAL, FundPaySumamt REAL, AcctPay REAL, PsnCashPay REAL, FullOwnPayAmount REAL, OverLimitAmount REAL, PreSelfPayAmount REAL, InScopeAmount REAL, Balance REAL, SettlementTime TEXT, Content TEXT);
 CREATE TABLE BS_MedInsuSettlementDetail (ID INTEGER PRIMARY KEY AUTOINCREMENT, Hospital_Dr INTEGER, SettlementID TEXT, fund_pay_type TEXT, fund_pay_type_name TEXT, inscp_scp_amt REAL, fund_payamt REAL);
+
+-- Centre pre- and in-process analysis warnings
+CREATE TABLE center_warn (id INTEGER PRIMARY KEY AUTOINCREMENT, jr_id TEXT, mdtrt_id TEXT, psn_no TEXT, trig_scen TEXT, rule_name TEXT, vola_cont TEXT, vola_amt REAL, state TEXT, dspo_way TEXT, dspo_way_rea TEXT);
