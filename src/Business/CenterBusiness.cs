@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Newtonsoft.Json.Linq;
 using DordaVik.CardReaders;
 using DordaVik.Entity;
@@ -147,17 +148,46 @@ namespace DordaVik.Business
 
         public JObject DownDirecotry(TradeEnum trade, string ver)
         {
-            throw new NotImplementedException();
+            JObject data = new JObject();
+            data.Add("ver", ver);
+            JObject input = new JObject();
+            input.Add("data", data);
+            return invoker.invokeCenterService(trade, input);
         }
 
+        /// <summary>
+        /// 下载目录文件（9102）并保存，返回 {errorCode, filePath}
+        /// </summary>
         public JObject SaveFile(JObject joDownload, string ver)
         {
-            throw new NotImplementedException();
+            JObject fsDownloadIn = new JObject();
+            fsDownloadIn.Add("file_qury_no", JsonHelper.getDestValue(joDownload, "output.file_qury_no"));
+            fsDownloadIn.Add("filename", JsonHelper.getDestValue(joDownload, "output.filename"));
+            fsDownloadIn.Add("fixmedins_code", Global.inf.hospitalNO);
+            JObject input = new JObject();
+            input.Add("fsDownloadIn", fsDownloadIn);
+            Global.curEvt.funNo = TradeEnum.FileDownload.GetCode();
+            string outputData = "";
+            IInvokeCenter center = new InvokeDllCenter();
+            if (center.DownloadFile(JsonHelper.setCenterInpar(Global.curEvt.funNo, input), ref outputData) != 0)
+            {
+                return JObject.Parse(outputData);
+            }
+            JObject joRtn = JObject.Parse(outputData);
+            JObject joCenter = JObject.Parse(JsonHelper.getDestValue(joRtn, "errorMessage"));
+            string errMsg;
+            if (JsonHelper.parseCenterRtnValue(joCenter, out errMsg) != 0)
+            {
+                return JsonHelper.setExceptionJson(-100, "下载文件失败", errMsg);
+            }
+            File.WriteAllBytes(JsonHelper.getDestValue(joRtn, "filePath"), Convert.FromBase64String(JsonHelper.getDestValue(joCenter, "output.filedata")));
+            joRtn["errorMessage"] = "";
+            return joRtn;
         }
 
         public JObject InvokeMedicalInsuranceInquiry(TradeEnum trade, dynamic input)
         {
-            throw new NotImplementedException();
+            return invoker.invokeCenterService(trade, (JObject)input);
         }
     }
 }

@@ -205,17 +205,80 @@ namespace DordaVik.Business
 
         public JObject UpdateDirectoryBySelf(JObject joDirectory)
         {
-            throw new NotImplementedException();
+            JObject joParam = new JObject();
+            joParam.Add("code", "09010033");
+            joParam.Add("params", new JArray(joDirectory));
+            return invoker.invokeInsuService(joParam.ToString(), "更新医保目录信息");
         }
 
         public JObject getDirectoryMaxVersionNO(int directoryType)
         {
-            throw new NotImplementedException();
+            JObject param = new JObject();
+            param.Add("directoryType", directoryType);
+            JObject joParam = new JObject();
+            joParam.Add("code", "09010030");
+            joParam.Add("params", new JArray(param));
+            return invoker.invokeInsuService(joParam.ToString(), "获取目录最大版本号");
         }
 
+        /// <summary>
+        /// 接口对应的通用目录，查不到时为 ""
+        /// </summary>
         public string GetCommonInterface_Dr(string interfaceDr, string hospitalDr)
         {
-            throw new NotImplementedException();
+            JObject param = new JObject();
+            param.Add("interfaceDr", interfaceDr);
+            param.Add("hospitalDr", hospitalDr);
+            string outParam;
+            if (invoke("09010035", param, "获取接口通用目录", out outParam) != 0) return "";
+            return JsonHelper.getDestValue(JObject.Parse(outParam), "InsuCurrencyCataLogue");
+        }
+
+        /// <summary>
+        /// HIS 项目及其对照（hisType 为 0 时为全部类别）
+        /// </summary>
+        public DataTable queryHisDirectory(int hisType, bool mapped, int page, int pageSize)
+        {
+            JObject param = new JObject();
+            param.Add("hospitalDr", Global.inf.hospitalDr);
+            param.Add("interfaceDr", Global.inf.interfaceDr);
+            param.Add("hisType", hisType);
+            param.Add("mapped", mapped);
+            param.Add("page", page);
+            param.Add("pageSize", pageSize);
+            string outParam;
+            if (invoke("09010031", param, "查询HIS目录对照", out outParam) != 0)
+            {
+                throw new Exception(outParam);
+            }
+            DataTable dt = (DataTable)JObject.Parse(outParam)["data"].ToObject(typeof(DataTable));
+            foreach (string column in new[] { "ID", "HisType", "code", "itemDesc", "pprovalNo", "insuCode", "insuDesc", "UploadFlag" })
+            {
+                if (!dt.Columns.Contains(column)) dt.Columns.Add(column);
+            }
+            return dt;
+        }
+
+        /// <summary>
+        /// 导入一批目录文件行
+        /// </summary>
+        public int importDirectory(int hisType, JArray rows, out string outParam)
+        {
+            JObject param = new JObject();
+            param.Add("hisType", hisType);
+            param.Add("rows", rows);
+            return invoke("09010032", param, "导入医保目录", out outParam);
+        }
+
+        /// <summary>
+        /// 标记对照关系已上传（1）或未上传（0）
+        /// </summary>
+        public int setMapUploadFlag(string id, int flag, out string outParam)
+        {
+            JObject param = new JObject();
+            param.Add("ID", id);
+            param.Add("flag", flag);
+            return invoke("09010034", param, "更新对照上传标志", out outParam);
         }
     }
 }

@@ -151,7 +151,7 @@ namespace DordaVik.Helper
                 // pass the StartsWith test; GetFullPath resolves ".." in the filename first, so a
                 // name that climbs out of the download folder is rejected before anything is
                 // deleted.
-                string downloadDir = System.IO.Path.GetFullPath(Global.curEvt.path + "\\YBDLOAD").TrimEnd('\\', '/') + "\\";
+                string downloadDir = System.IO.Path.GetFullPath(Global.curEvt.path + "\\YBDLOAD").TrimEnd('\\', '/') + System.IO.Path.DirectorySeparatorChar;
                 string fullFilePath = System.IO.Path.GetFullPath(Path);
                 if (!fullFilePath.StartsWith(downloadDir, StringComparison.OrdinalIgnoreCase))
                 {

@@ -34,7 +34,18 @@ public static class Center
         ["3101"] = Analyse,
         ["3102"] = Analyse,
         ["3103"] = AnalysisFeedback,
+        ["9102"] = FileDownload,
+        ["1312"] = DirectoryQuery,
+        ["1318"] = PriceCapQuery,
+        ["3301"] = MappingUpload,
+        ["3302"] = MappingCancel,
     };
+
+    static Center()
+    {
+        foreach (string trade in new[] { "1301", "1302", "1303", "1305", "1306", "1307", "1308", "1309", "1310", "1311", "1313", "1314", "1315", "1901" })
+            trades[trade] = env => DirectoryDownload(trade, env);
+    }
 
     public static JObject Handle(JObject envelope, NameValueCollection headers)
     {
@@ -423,6 +434,71 @@ public static class Center
                 Program.Str(warn, "dspo_way"), Program.Str(warn, "dspo_way_rea"), Program.Str(warn, "warn_rslt_id")) == 0)
                 throw new RefusedException("未查询到待处理的警示信息：" + Program.Str(warn, "warn_rslt_id"));
         }
+        return new JObject();
+    }
+
+    /// <summary>13xx directory download: the first served version after the caller's.</summary>
+    static JToken DirectoryDownload(string trade, JObject env)
+    {
+        JObject file = Db.One("SELECT * FROM center_dir_file WHERE trade = $p0 AND ver > $p1 ORDER BY ver", trade, Program.Str(env, "input.data.ver"));
+        if (file == null)
+            throw new RefusedException("当前版本已是最新版本，无可下载的目录文件");
+        return new JObject { ["file_qury_no"] = file["filename"], ["filename"] = file["filename"], ["data_cnt"] = file["data_cnt"], ["dld_end_time"] = Program.Now() };
+    }
+
+    /// <summary>9102 file download: the served text zipped, as Base64 in the JSON reply.</summary>
+    static JToken FileDownload(JObject env)
+    {
+        string filename = Program.Str(env, "input.fsDownloadIn.filename");
+        if (Db.One("SELECT filename FROM center_dir_file WHERE filename = $p0", filename) == null)
+            throw new RefusedException("文件不存在：" + filename);
+        string entry = filename.Substring(0, filename.Length - 4);
+        using MemoryStream zip = new MemoryStream();
+        using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+        using (Stream target = archive.CreateEntry(entry).Open())
+        using (Stream source = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "data", "directories", entry)))
+            source.CopyTo(target);
+        return new JObject { ["filename"] = filename, ["filedata"] = Convert.ToBase64String(zip.ToArray()) };
+    }
+
+    /// <summary>1312 directory information: by code, or else by name and approval number patterns.</summary>
+    static JToken DirectoryQuery(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        return new JObject
+        {
+            ["data"] = Db.Query("SELECT d.med_list_codg AS hilist_code, d.name AS hilist_name, d.list_type, d.chrgitm_lv, d.med_chrgitm_type, d.begndate, d.enddate FROM center_directory d WHERE ($p0 <> '' AND d.med_list_codg = $p0) OR ($p0 = '' AND ($p1 = '' OR d.name LIKE $p1) AND ($p2 = '' OR d.list_type = $p2))",
+                Program.Str(data, "hilist_code"), Program.Str(data, "hilist_name"), Program.Str(data, "list_type")),
+        };
+    }
+
+    /// <summary>1318 price caps of a directory code.</summary>
+    static JToken PriceCapQuery(JObject env)
+    {
+        return new JObject
+        {
+            ["data"] = Db.Query("SELECT med_list_codg AS hilist_code, pric_uplmt_amt AS hilist_pric_uplmt_amt, begndate, enddate FROM center_directory WHERE med_list_codg = $p0", Program.Str(env, "input.data.hilist_code")),
+        };
+    }
+
+    /// <summary>3301 upload of a hospital item's mapping to a directory code that exists.</summary>
+    static JToken MappingUpload(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        if (Db.One("SELECT med_list_codg FROM center_directory WHERE med_list_codg = $p0", Program.Str(data, "med_list_codg")) == null)
+            throw new RefusedException("医保目录编码不存在：" + Program.Str(data, "med_list_codg"));
+        Db.Exec("INSERT OR REPLACE INTO center_map_upload VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6)", Program.Str(env, "fixmedins_code"), Program.Str(data, "fixmedins_hilist_id"),
+            Program.Str(data, "fixmedins_hilist_name"), Program.Str(data, "list_type"), Program.Str(data, "med_list_codg"), Program.Str(data, "begndate"), Program.Str(data, "enddate"));
+        return new JObject();
+    }
+
+    /// <summary>3302 cancel of an uploaded mapping.</summary>
+    static JToken MappingCancel(JObject env)
+    {
+        JToken data = env.SelectToken("input.data");
+        if (Db.Exec("DELETE FROM center_map_upload WHERE fixmedins_code = $p0 AND fixmedins_hilist_id = $p1 AND list_type = $p2",
+            Program.Str(env, "fixmedins_code"), Program.Str(data, "fixmedins_hilist_id"), Program.Str(data, "list_type")) == 0)
+            throw new RefusedException("未查询到已上传的对照信息：" + Program.Str(data, "fixmedins_hilist_id"));
         return new JObject();
     }
 }

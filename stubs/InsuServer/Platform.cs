@@ -26,6 +26,12 @@ public static class Platform
         ["09010027"] = SaveSettlementDetail,
         ["09010028"] = CancelSettlement,
         ["09010050"] = RunSql,
+        ["09010030"] = DirectoryMaxVersion,
+        ["09010031"] = HisDirectory,
+        ["09010032"] = ImportDirectory,
+        ["09010033"] = UpdateDirectory,
+        ["09010034"] = SetMapUploadFlag,
+        ["09010035"] = InterfaceCatalogue,
     };
 
     /// <summary>Codes whose reply carries the result's members beside errorCode.</summary>
@@ -395,5 +401,69 @@ public static class Platform
             ["diagnoses"] = Db.Query("SELECT diag_type, maindiag_flag, diag_code, diag_name, diag_dept, dise_dor_no, dise_dor_name, diag_time FROM his_diagnosis WHERE AdmID = $p0", Program.Str(p, "admID")),
             ["orders"] = Db.Query("SELECT FeeID AS rx_id, HisCode AS hilist_code, ItemName AS hilist_name, Qty AS cnt, Price AS pric, Amount AS sumamt, OrderNo AS drord_no, DoctorCode AS dr_code, DeptCode AS dept_code, FeeTime AS sbmt_time FROM his_fee WHERE AdmID = $p0 AND ValidFlag = 'Y'", Program.Str(p, "admID")),
         };
+    }
+
+    /// <summary>09010030 the newest imported version of a directory type (HisType = type + 1).</summary>
+    static JToken DirectoryMaxVersion(JObject p)
+    {
+        JObject row = Db.One("SELECT MAX(VersionNO) AS MaxVersionNO FROM HB_CenterDirectory WHERE HisType = $p0", (int)Num(p, "directoryType") + 1);
+        return new JObject { ["MaxVersionNO"] = row?["MaxVersionNO"]?.Type == JTokenType.Null ? "" : row["MaxVersionNO"] };
+    }
+
+    /// <summary>09010031 HIS items of a type (0: all) with their mapping, mapped or not.</summary>
+    static JToken HisDirectory(JObject p)
+    {
+        return new JObject
+        {
+            ["data"] = Db.Query("SELECT m.ID, h.HisType, h.Code AS code, h.ItemDesc AS itemDesc, h.ApprovalNO AS pprovalNo, IFNULL(m.InsuCode, '') AS insuCode, IFNULL(m.InsuDesc, '') AS insuDesc, IFNULL(m.UploadFlag, 0) AS UploadFlag FROM HB_HisDirectory h LEFT JOIN HB_MedInsuMapRelation m ON m.Hospital_Dr = h.Hospital_Dr AND m.Interface_Dr = $p1 AND m.HisCode = h.Code WHERE h.Hospital_Dr = $p0 AND ($p2 = 0 OR h.HisType = $p2) AND ((m.ID IS NOT NULL) = ($p3 = 1)) ORDER BY h.HisType, h.Code LIMIT $p4 OFFSET $p5",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "interfaceDr"), (int)Num(p, "hisType"), Program.Str(p, "mapped") == "True" ? 1 : 0,
+                (int)Num(p, "pageSize"), ((int)Num(p, "page") - 1) * (int)Num(p, "pageSize")),
+        };
+    }
+
+    static double Num(JToken p, string path)
+    {
+        string text = Program.Str(p, path);
+        return text == "" ? 0 : double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>09010032 imports rows of a downloaded directory file (tab-separated fields).</summary>
+    static JToken ImportDirectory(JObject p)
+    {
+        JArray rows = p.SelectToken("rows") as JArray ?? new JArray();
+        foreach (JToken row in rows)
+        {
+            string[] f = ((string)row).Split('\t');
+            if (f.Length < 10)
+                throw new RefusedException("目录文件格式错误：" + (string)row);
+            Db.Exec("INSERT OR REPLACE INTO HB_CenterDirectory VALUES ($p0, $p1, $p2, $p3, $p4, $p5, $p6, $p7, $p8, $p9, $p10)",
+                (int)Num(p, "hisType"), f[0], f[1], f[2], f[3], f[4], double.Parse(f[5], System.Globalization.CultureInfo.InvariantCulture), f[6], f[7], f[8], f[9]);
+        }
+        return Count(rows.Count);
+    }
+
+    /// <summary>09010033 updates a directory row's level, type, dates or price cap from the centre.</summary>
+    static JToken UpdateDirectory(JObject p)
+    {
+        int count = Db.Exec("UPDATE HB_CenterDirectory SET StartDate = $p2, EndDate = $p3, ChargeItemLevel = IFNULL($p4, ChargeItemLevel), ListType = IFNULL($p5, ListType), ChargeItemType = IFNULL($p6, ChargeItemType), CeilingPrice = IFNULL($p7, CeilingPrice) WHERE Code = $p0 AND HisType = $p1",
+            Program.Str(p, "Code"), (int)Num(p, "HisType"), Program.Str(p, "StartDate"), Program.Str(p, "EndDate"),
+            p["ChargeItemLevel"] == null ? null : Program.Str(p, "ChargeItemLevel"), p["ListType"] == null ? null : Program.Str(p, "ListType"),
+            p["ChargeItemType"] == null ? null : Program.Str(p, "ChargeItemType"), p["CeilingPrice"] == null ? null : (object)Num(p, "CeilingPrice"));
+        if (count == 0)
+            throw new RefusedException("医保目录中未找到：" + Program.Str(p, "Code"));
+        return Count(count);
+    }
+
+    /// <summary>09010034 marks a mapping uploaded (1) or not (0).</summary>
+    static JToken SetMapUploadFlag(JObject p)
+    {
+        return Count(Db.Exec("UPDATE HB_MedInsuMapRelation SET UploadFlag = $p0 WHERE ID = $p1", (int)Num(p, "flag"), Program.Str(p, "ID")));
+    }
+
+    /// <summary>09010035 the currency catalogue of an interface.</summary>
+    static JToken InterfaceCatalogue(JObject p)
+    {
+        JObject row = Db.One("SELECT InsuCurrencyCataLogue FROM HB_InsuInterface WHERE Interface_Dr = $p0 AND ($p1 = '' OR Hospital_Dr = $p1)", Program.Str(p, "interfaceDr"), Program.Str(p, "hospitalDr"));
+        return new JObject { ["InsuCurrencyCataLogue"] = row?["InsuCurrencyCataLogue"] };
     }
 }

@@ -15,7 +15,7 @@ namespace DordaVik.Tests
 
         public static void Answers<T>(Action<T> set = null, bool confirm = true) where T : Form
         {
-            Answers<T>(f => true, form =>
+            Operates<T>(form =>
             {
                 set?.Invoke(form);
                 (confirm ? form.AcceptButton : form.CancelButton).PerformClick();
@@ -25,10 +25,11 @@ namespace DordaVik.Tests
         /// <summary>Answers the next message box with the given button.</summary>
         public static void AnswersMessageBox(DialogResult result)
         {
-            Answers<Form>(f => f.GetType().Name.Contains("MessageBox"), form => form.DialogResult = result);
+            Operates<Form>(form => form.DialogResult = result, f => f.GetType().Name.Contains("MessageBox"));
         }
 
-        static void Answers<T>(Func<T, bool> match, Action<T> answer) where T : Form
+        /// <summary>Does what the cashier does on the dialog of type T (and that matches).</summary>
+        public static void Operates<T>(Action<T> answer, Func<T, bool> match = null) where T : Form
         {
             int mine = generation;
             Thread thread = new Thread(() =>
@@ -36,7 +37,7 @@ namespace DordaVik.Tests
                 for (int i = 0; i < 300 && mine == generation; i++)
                 {
                     Thread.Sleep(100);
-                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && match(f));
+                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
                     if (form == null) continue;
                     form.BeginInvoke(new Action(() => answer(form)));
                     return;

@@ -46,3 +46,12 @@ CREATE TABLE BS_MedInsuSettlementDetail (ID INTEGER PRIMARY KEY AUTOINCREMENT, H
 
 -- Centre pre- and in-process analysis warnings
 CREATE TABLE center_warn (id INTEGER PRIMARY KEY AUTOINCREMENT, jr_id TEXT, mdtrt_id TEXT, psn_no TEXT, trig_scen TEXT, rule_name TEXT, vola_cont TEXT, vola_amt REAL, state TEXT, dspo_way TEXT, dspo_way_rea TEXT);
+
+-- Centre directory files served for download, and the mappings uploaded to it
+CREATE TABLE center_dir_file (trade TEXT, ver TEXT, filename TEXT, data_cnt INTEGER);
+CREATE TABLE center_map_upload (fixmedins_code TEXT, fixmedins_hilist_id TEXT, fixmedins_hilist_name TEXT, list_type TEXT, med_list_codg TEXT, begndate TEXT, enddate TEXT, PRIMARY KEY (fixmedins_code, fixmedins_hilist_id, list_type));
+
+-- Insurance platform: the downloaded centre directory, the HIS items, the interface catalogue
+CREATE TABLE HB_CenterDirectory (HisType INTEGER, Code TEXT, Name TEXT, ListType TEXT, ChargeItemLevel TEXT, ChargeItemType TEXT, CeilingPrice REAL, StartDate TEXT, EndDate TEXT, ApprovalNO TEXT, VersionNO TEXT, PRIMARY KEY (HisType, Code));
+CREATE TABLE HB_HisDirectory (Hospital_Dr TEXT, HisType INTEGER, Code TEXT, ItemDesc TEXT, ApprovalNO TEXT, Price REAL);
+CREATE TABLE HB_InsuInterface (Hospital_Dr TEXT, Interface_Dr TEXT, InsuCurrencyCataLogue INTEGER);
