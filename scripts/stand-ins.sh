@@ -1,5 +1,5 @@
 # Sourced by start.sh and run-tests.sh: builds and starts the stand-ins (the InsuServer on port
-# 18600, Xvfb where there is no DISPLAY) and stops them again on exit.
+# 18600, CUPS with a PDF printer, Xvfb where there is no DISPLAY) and stops them again on exit.
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 STARTED_PIDS=""
 
@@ -25,6 +25,15 @@ start_stand_ins() {
     (echo >/dev/tcp/127.0.0.1/18600) 2>/dev/null && break
     sleep 0.2
   done
+  # The default printer: CUPS with the cups-pdf printer "PDF" (its files land in ~/PDF).
+  if command -v cupsd >/dev/null; then
+    if ! pgrep -x cupsd >/dev/null; then
+      cupsd -f & STARTED_PIDS="$STARTED_PIDS $!"
+      for _ in $(seq 1 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
+    fi
+    lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -E -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null
+    lpadmin -d PDF
+  fi
   if [ -z "${DISPLAY:-}" ]; then
     Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &
     STARTED_PIDS="$STARTED_PIDS $!"

@@ -260,6 +260,22 @@ namespace DordaVik.Business
         }
 
         /// <summary>
+        /// 就诊的有效结算记录（最新在前）
+        /// </summary>
+        public DataTable queryAdmSettlements(string admID)
+        {
+            JObject param = new JObject();
+            param.Add("hospitalDr", Global.inf.hospitalDr);
+            param.Add("admID", admID);
+            string outParam;
+            if (invoke("09010036", param, "查询结算记录", out outParam) != 0)
+            {
+                throw new Exception(outParam);
+            }
+            return (DataTable)JObject.Parse(outParam)["data"].ToObject(typeof(DataTable));
+        }
+
+        /// <summary>
         /// 导入一批目录文件行
         /// </summary>
         public int importDirectory(int hisType, JArray rows, out string outParam)

@@ -32,6 +32,7 @@ public static class Platform
         ["09010033"] = UpdateDirectory,
         ["09010034"] = SetMapUploadFlag,
         ["09010035"] = InterfaceCatalogue,
+        ["09010036"] = AdmissionSettlements,
     };
 
     /// <summary>Codes whose reply carries the result's members beside errorCode.</summary>
@@ -465,5 +466,15 @@ public static class Platform
     {
         JObject row = Db.One("SELECT InsuCurrencyCataLogue FROM HB_InsuInterface WHERE Interface_Dr = $p0 AND ($p1 = '' OR Hospital_Dr = $p1)", Program.Str(p, "interfaceDr"), Program.Str(p, "hospitalDr"));
         return new JObject { ["InsuCurrencyCataLogue"] = row?["InsuCurrencyCataLogue"] };
+    }
+
+    /// <summary>09010036 the valid settlements of an admission, newest first.</summary>
+    static JToken AdmissionSettlements(JObject p)
+    {
+        return new JObject
+        {
+            ["data"] = Db.Query("SELECT SettlementID, MdtrtID, PersonalNO, PatientName, CertificateNO, InsuType, MedicalType, Sumamt, FundPaySumamt, AcctPay, PsnCashPay, Balance, SettlementTime FROM BS_MedInsuSettlement WHERE Hospital_Dr = $p0 AND Adm_Dr = $p1 AND BillType = 1 AND ValidFlag = 1 ORDER BY ID DESC",
+                Program.Str(p, "hospitalDr"), Program.Str(p, "admID")),
+        };
     }
 }

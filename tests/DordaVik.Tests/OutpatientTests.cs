@@ -9,7 +9,7 @@ namespace DordaVik.Tests
     public class OutpatientTests
     {
         /// <summary>M2 with the person's social security card, choosing insurance record insuRow.</summary>
-        static JObject Register(string card, string admID, string hospitalDr = "1", int insuRow = 0)
+        internal static JObject Register(string card, string admID, string hospitalDr = "1", int insuRow = 0)
         {
             TestRequests.UseCard(card);
             Cashier.Answers<ChooseCard>(f => f.cbCardType.SelectedIndex = 2);
@@ -21,7 +21,7 @@ namespace DordaVik.Tests
             return TestRequests.Invoke(request);
         }
 
-        static JObject FeesAndPreSettlement(JObject registered)
+        internal static JObject FeesAndPreSettlement(JObject registered)
         {
             Assert.Equal(0, (int)TestRequests.Invoke(TestRequests.Load("M3"))["errorCode"]);
             Cashier.Answers<SettlementForm>();
