@@ -5,4 +5,4 @@ set -eu
 dotnet build "$ROOT/tests/DordaVik.Tests" -nologo -v q
 build_card_readers "$ROOT/tests/DordaVik.Tests/bin/Debug/net48"
 start_stand_ins
-dotnet test "$ROOT/tests/DordaVik.Tests" --no-build 2>&1
+dotnet test "$ROOT/tests/DordaVik.Tests" --no-build "$@" 2>&1

@@ -32,6 +32,7 @@ namespace DordaVik.Entity
         [Description("3101")] PreAnalysis,
         [Description("3102")] InProcessAnalysis,
         [Description("3103")] FeedbackAnalysis,
+        [Description("4202")] SelfPayFeeUpload,
         [Description("3301")] MappingUpload,
         [Description("3302")] MappingCancel,
         [Description("1301")] CMDirectory,

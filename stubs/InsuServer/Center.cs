@@ -39,6 +39,7 @@ public static class Center
         ["1318"] = PriceCapQuery,
         ["3301"] = MappingUpload,
         ["3302"] = MappingCancel,
+        ["4202"] = SelfPayFeeUpload,
     };
 
     static Center()
@@ -500,5 +501,21 @@ public static class Center
             Program.Str(env, "fixmedins_code"), Program.Str(data, "fixmedins_hilist_id"), Program.Str(data, "list_type")) == 0)
             throw new RefusedException("未查询到已上传的对照信息：" + Program.Str(data, "fixmedins_hilist_id"));
         return new JObject();
+    }
+
+    /// <summary>4202 self-pay fee details: each row names its visit and a detail number not sent before.</summary>
+    static JToken SelfPayFeeUpload(JObject env)
+    {
+        JArray rows = env.SelectToken("input.data") as JArray ?? throw new RefusedException("费用明细为空");
+        foreach (JToken row in rows)
+        {
+            if (Program.Str(row, "fixmedins_mdtrt_id") == "" || Program.Str(row, "feedetl_sn") == "")
+                throw new RefusedException("自费明细缺少就诊ID或明细流水号");
+            if (Db.One("SELECT feedetl_sn FROM center_selfpay_fee WHERE fixmedins_mdtrt_id = $p0 AND feedetl_sn = $p1", Program.Str(row, "fixmedins_mdtrt_id"), Program.Str(row, "feedetl_sn")) != null)
+                throw new RefusedException("自费明细流水号重复：" + Program.Str(row, "feedetl_sn"));
+        }
+        foreach (JToken row in rows)
+            Db.Exec("INSERT INTO center_selfpay_fee VALUES ($p0, $p1, $p2)", Program.Str(row, "fixmedins_mdtrt_id"), Program.Str(row, "feedetl_sn"), Num(row, "det_item_fee_sumamt"));
+        return new JObject { ["count"] = rows.Count };
     }
 }

@@ -20,3 +20,9 @@ int VerifyPIN(char *outBuff)
     if (card_value("VerifyPIN", outBuff, 1024) != 0) { put(outBuff, 1024, "密码校验失败"); return -1; }
     return 0;
 }
+
+int Busi(const char *inData, char *outData)
+{
+    if (!inData || !*inData || card_value("Busi", outData, 40960) != 0) { put(outData, 40960, "未检测到社保卡"); return -1; }
+    return 0;
+}

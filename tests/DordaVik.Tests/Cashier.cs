@@ -37,7 +37,15 @@ namespace DordaVik.Tests
                 for (int i = 0; i < 300 && mine == generation; i++)
                 {
                     Thread.Sleep(100);
-                    T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                    T form;
+                    try
+                    {
+                        form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        continue; // a form opened or closed meanwhile
+                    }
                     if (form == null) continue;
                     form.BeginInvoke(new Action(() => answer(form)));
                     return;

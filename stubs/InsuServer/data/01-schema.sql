@@ -55,3 +55,6 @@ CREATE TABLE center_map_upload (fixmedins_code TEXT, fixmedins_hilist_id TEXT, f
 CREATE TABLE HB_CenterDirectory (HisType INTEGER, Code TEXT, Name TEXT, ListType TEXT, ChargeItemLevel TEXT, ChargeItemType TEXT, CeilingPrice REAL, StartDate TEXT, EndDate TEXT, ApprovalNO TEXT, VersionNO TEXT, PRIMARY KEY (HisType, Code));
 CREATE TABLE HB_HisDirectory (Hospital_Dr TEXT, HisType INTEGER, Code TEXT, ItemDesc TEXT, ApprovalNO TEXT, Price REAL);
 CREATE TABLE HB_InsuInterface (Hospital_Dr TEXT, Interface_Dr TEXT, InsuCurrencyCataLogue INTEGER);
+
+-- Centre self-pay fee details
+CREATE TABLE center_selfpay_fee (fixmedins_mdtrt_id TEXT, feedetl_sn TEXT, det_item_fee_sumamt REAL);
