@@ -63,7 +63,12 @@ namespace DordaVik.Forms
         /// </summary>
         public void initBaseInfo(JObject joPatient)
         {
-            lblBaseInfo.Text = "姓名：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.psn_name")
+            lblBaseInfo.Text = baseInfoText(joPatient);
+        }
+
+        internal static string baseInfoText(JObject joPatient)
+        {
+            return "姓名：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.psn_name")
                 + "    性别：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.gend")
                 + "    证件号码：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.certno")
                 + "    参保地：" + JsonHelper.getDestValue(joPatient, "selectedInsuInfo.insuplc_admdvs");

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using DordaVik.Helper;
 
 namespace DordaVik.Forms
 {
@@ -33,10 +32,7 @@ namespace DordaVik.Forms
         /// </summary>
         public void initBaseInfo(JObject joPatient)
         {
-            lblBaseInfo.Text = "姓名：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.psn_name")
-                + "    性别：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.gend")
-                + "    证件号码：" + JsonHelper.getDestValue(joPatient, "output.baseinfo.certno")
-                + "    参保地：" + JsonHelper.getDestValue(joPatient, "selectedInsuInfo.insuplc_admdvs");
+            lblBaseInfo.Text = InpatientRegistration.baseInfoText(joPatient);
         }
 
         private void OutpatientRegistration_Load(object sender, EventArgs e)
