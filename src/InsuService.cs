@@ -158,7 +158,10 @@ namespace DordaVik
                 case "SettleBillPrint":
                     return new SettleBillPrintProcess().Process(joInParam).Data;
                 case "BasicData":
-                    tools.ShowAppDiaglog(new BasicData());
+                    using (BasicData basicData = new BasicData())
+                    {
+                        tools.ShowAppDiaglog(basicData);
+                    }
                     return JsonHelper.setIrisReturnValue(0, "成功", null).ToString();
                 default:
                     return JsonHelper.setExceptionJson(-1, "不支持的业务类型", businessType).ToString();
