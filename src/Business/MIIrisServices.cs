@@ -18,10 +18,7 @@ namespace DordaVik.Business
         /// </summary>
         private int invoke(string code, JObject param, string title, out string outParam)
         {
-            JObject joParam = new JObject();
-            joParam.Add("code", code);
-            joParam.Add("params", new JArray(param));
-            JObject joRtn = invoker.invokeInsuService(joParam.ToString(), title);
+            JObject joRtn = call(code, param, title);
             if (JsonHelper.parseIrisRtnValue(joRtn, out outParam) != 0)
             {
                 outParam = title + "失败：" + outParam;
@@ -29,6 +26,17 @@ namespace DordaVik.Business
             }
             outParam = JsonHelper.getDestValue(joRtn, "result");
             return 0;
+        }
+
+        /// <summary>
+        /// 调用医保平台服务 {code, params: [param]}，返回平台的完整返回
+        /// </summary>
+        private JObject call(string code, JObject param, string title)
+        {
+            JObject joParam = new JObject();
+            joParam.Add("code", code);
+            joParam.Add("params", new JArray(param));
+            return invoker.invokeInsuService(joParam.ToString(), title);
         }
 
         /// <summary>
@@ -197,28 +205,19 @@ namespace DordaVik.Business
 
         public JObject QueryMappedData(JObject joSql, string title)
         {
-            JObject joParam = new JObject();
-            joParam.Add("code", "09010050");
-            joParam.Add("params", new JArray(joSql));
-            return invoker.invokeInsuService(joParam.ToString(), title);
+            return call("09010050", joSql, title);
         }
 
         public JObject UpdateDirectoryBySelf(JObject joDirectory)
         {
-            JObject joParam = new JObject();
-            joParam.Add("code", "09010033");
-            joParam.Add("params", new JArray(joDirectory));
-            return invoker.invokeInsuService(joParam.ToString(), "更新医保目录信息");
+            return call("09010033", joDirectory, "更新医保目录信息");
         }
 
         public JObject getDirectoryMaxVersionNO(int directoryType)
         {
             JObject param = new JObject();
             param.Add("directoryType", directoryType);
-            JObject joParam = new JObject();
-            joParam.Add("code", "09010030");
-            joParam.Add("params", new JArray(param));
-            return invoker.invokeInsuService(joParam.ToString(), "获取目录最大版本号");
+            return call("09010030", param, "获取目录最大版本号");
         }
 
         /// <summary>
