@@ -56,7 +56,7 @@ namespace DordaVik.Forms
                 "操作员：" + Global.user.name + "    打印时间：" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
             };
             using (PrintDocument document = new PrintDocument())
-            using (Font font = new Font("WenQuanYi Micro Hei", 11))
+            using (Font font = new Font(Font.FontFamily, 11))
             {
                 document.DocumentName = "医保结算单" + record["SettlementID"];
                 document.PrintPage += (s, args) =>

@@ -55,8 +55,7 @@ namespace DordaVik.Tests
             DateTime before = DateTime.Now.AddSeconds(-1);
             Assert.Equal(0, (int)Print()["errorCode"]);
             string text = PrintedText(before);
-            // The setl_id's letters print as Type 3 glyphs that pdftotext cannot read back.
-            Assert.Contains(((string)setlinfo["setl_id"]).Substring(2), text);
+            Assert.Contains((string)setlinfo["setl_id"], text);
             Assert.Contains(((double)setlinfo["medfee_sumamt"]).ToString("0.00"), text);
             Assert.Contains(((double)setlinfo["fund_pay_sumamt"]).ToString("0.00"), text);
 
