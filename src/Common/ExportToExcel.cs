@@ -679,9 +679,8 @@ namespace DordaVik.Common
         private static bool IsNumeric(string str)
         {
             double result;
-            // The parse uses the current culture's number format. Text such as "1,000" can be
-            // accepted as numeric and then written unquoted.
-            return double.TryParse(str, out result);
+            // A plain invariant number (no thousands separators), so text such as "1,000" is quoted.
+            return double.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
         }
 
         /// <summary>
