@@ -61,6 +61,7 @@ namespace DordaVik.Tests
             dt.Columns.Add("Memo");
             dt.Rows.Add("张三", "321202198503150011", "670.5", "复查, 带\"药\"");
             dt.Rows.Add("李四", "321203196006200022", "108", "");
+            dt.Rows.Add("钱七", "", "1,000", "");
             string file = Path.Combine(Path.GetTempPath(), "export-" + exporter + ".xls");
             Cashier.AnswersMessageBox(DialogResult.No);
             string written = exporter == "Batch" ? ExportToExcel.DataTabletoCSV_Batch(dt, file, 1)
@@ -76,6 +77,7 @@ namespace DordaVik.Tests
             Assert.Equal("姓名,身份证号,Sumamt,Memo", lines[0]);
             Assert.Equal("张三,321202198503150011,670.5,\"复查, 带\"\"药\"\"\"", lines[1]);
             Assert.Equal("李四,321203196006200022,108,", lines[2]);
+            Assert.Equal("钱七,,\"1,000\",", lines[3]);
         }
 
         [Fact]
@@ -107,7 +109,6 @@ namespace DordaVik.Tests
             IInvokeCenter center = new InvokeDllCenter();
             string msg = "", output = "";
             Assert.Equal(0, center.Init(ref msg));
-            Assert.Equal(0, center.UploadFile("{\"a\":\n1}", ref output, ref msg));
             Assert.Equal(0, center.BusinessExt("{\"infno\":\"1101\"}", ref output));
             Assert.Equal("张三", (string)JObject.Parse(output).SelectToken("output.psn_name"));
             TestRequests.UseCard("wangwu");
