@@ -1,3 +1,4 @@
+// Part of the InsuServer stand-in (not the real insurance centre): the centre's trades.
 using System.Collections.Specialized;
 using Newtonsoft.Json.Linq;
 

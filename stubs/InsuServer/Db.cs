@@ -1,3 +1,4 @@
+// Part of the InsuServer stand-in: its SQLite state, made afresh at every start from data/.
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json.Linq;
 

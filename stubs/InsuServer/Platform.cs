@@ -1,3 +1,4 @@
+// Part of the InsuServer stand-in (not the real HIS service or insurance platform): their codes.
 using Newtonsoft.Json.Linq;
 
 namespace InsuServer;

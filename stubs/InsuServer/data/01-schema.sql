@@ -1,3 +1,4 @@
+-- Part of the InsuServer stand-in (not the real databases): the tables it keeps.
 -- Centre tables
 CREATE TABLE center_operator (opter_no TEXT PRIMARY KEY, opter_name TEXT);
 CREATE TABLE center_sign (id INTEGER PRIMARY KEY AUTOINCREMENT, sign_no TEXT, opter_no TEXT, mac TEXT, sign_time TEXT);

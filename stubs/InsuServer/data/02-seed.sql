@@ -1,3 +1,4 @@
+-- Part of the InsuServer stand-in (not real data): the demo rows it starts with.
 INSERT INTO center_operator (opter_no, opter_name) VALUES ('demo', '收款员演示'), ('cashier01', '收款员一');
 INSERT INTO center_person VALUES
  ('32120000000001', '01', '321202198503150011', '张三', '1', '01', '1985-03-15', 'A32120001', 'SN32120001'),
