@@ -4,6 +4,8 @@ ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 STARTED_PIDS=""
 
 stop_stand_ins() {
+  # CUPS first finishes its print jobs (cups-pdf writes the PDF), up to 10 s.
+  for _ in $(seq 1 50); do [ -z "$(lpstat -o 2>/dev/null)" ] && break; sleep 0.2; done
   for pid in $STARTED_PIDS; do kill "$pid" 2>/dev/null || true; done
 }
 
