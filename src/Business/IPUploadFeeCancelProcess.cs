@@ -26,11 +26,12 @@ namespace DordaVik.Business
                 return Exception(-1, "中心结算取消成功，医保平台结算信息取消失败！", outParam);
             }
 
+            // A failed discharge cancel is reported after the fees and the HIS settlement are
+            // cancelled, so only a manual discharge cancel remains.
+            string exitErr = null;
             if (cBus.cancleRegister(TradeEnum.InpatientExitCancel, out outParam) != 0)
             {
-                // Code 0 lets the caller go on, because the settlement is already cancelled and
-                // only a manual discharge cancel remains.
-                return Exception(0, "中心，医保平台及HIS结算信息取消成功，取消出院登记失败！请手工取消出院登记！", outParam);
+                exitErr = outParam;
             }
             //删除费用
             if (cBus.cancleFeeUpload(TradeEnum.InpatientFeeCancel, out msg) != 0)
@@ -44,6 +45,11 @@ namespace DordaVik.Business
             if (hIS.cancleSettlementInfo(input, out outParam) != 0)
             {
                 return Exception(-1, "中心跟医保平台结算取消成功， 取消HIS结算信息失败！", outParam);
+            }
+            // Code 0 lets the caller go on, because the settlement is cancelled everywhere.
+            if (exitErr != null)
+            {
+                return Exception(0, "中心，医保平台及HIS结算信息取消成功，取消出院登记失败！请手工取消出院登记！", exitErr);
             }
 
             return IrisReturn("取消结算成功");

@@ -110,6 +110,14 @@ namespace DordaVik.Tests
             Assert.Equal(2, rows.Count);
             Assert.Equal(0, (int)rows[0]["ValidFlag"]);
             Assert.Equal(-1, (int)rows[1]["BillType"]);
+
+            // The centre refuses the discharge cancel of a settled visit; fees and the HIS
+            // settlement are cancelled all the same, and the cashier is told to cancel by hand.
+            Assert.Contains("请手工取消出院登记", (string)reply["errorMessage"]);
+            query["sqlStr"] = "SELECT State FROM his_settlement WHERE AdmID = '1001' ORDER BY ID DESC LIMIT 1";
+            Assert.Equal("CANCELLED", (string)new MIIrisServices().QuerySettlementInfo(query).SelectToken("result.data[0].State"));
+            query["sqlStr"] = "SELECT COUNT(*) AS n FROM BS_MedInsuFeeDetail WHERE Adm_Dr = '1001'";
+            Assert.Equal(0, (long)new MIIrisServices().QuerySettlementInfo(query).SelectToken("result.data[0].n"));
         }
     }
 }
