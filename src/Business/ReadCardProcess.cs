@@ -84,11 +84,12 @@ namespace DordaVik.Business
                         Global.pat.mdtrtcertType = "02";
                         int iResult = -1;
                         // When an ID number is typed in, it is used as both the certificate number
-                        // and the voucher number, and the card reader is skipped.
+                        // and the voucher number, and the card reader is skipped; no name is sent.
                         if (chooseCard.tbID.Text != "")
                         {
                             Global.pat.certType = "01";
                             Global.pat.mdtrtcertNO = Global.pat.certNO = chooseCard.tbID.Text;
+                            Global.pat.name = "";
                             Global.pat.insuplc_admdvs = Global.pat.card.SearchAdmCode;
                             iResult= 0;
                         }
@@ -101,11 +102,10 @@ namespace DordaVik.Business
                                 return Error(outParam);
                             }
                             Global.pat.certType = "01";
-                            // Field 1 of the "^"-separated ID-card output becomes the voucher
-                            // number. certNO is not set in this branch, so trade1101 sends the
-                            // value left over from a previous patient, or whatever parsePatient
-                            // stored last.
-                            Global.pat.mdtrtcertNO = tools.getDestPosStrBySpliterCardInfo(cardOutput, 1, "^");
+                            // Fields 1 and 2 of the "^"-separated ID-card output are the ID number
+                            // (certificate and voucher number) and the name.
+                            Global.pat.mdtrtcertNO = Global.pat.certNO = tools.getDestPosStrBySpliterCardInfo(cardOutput, 1, "^");
+                            Global.pat.name = tools.getDestPosStrBySpliterCardInfo(cardOutput, 2, "^");
                             Global.pat.insuplc_admdvs=Global.pat.card.SearchAdmCode;
                             iResult= 0;
                         }
@@ -206,11 +206,10 @@ namespace DordaVik.Business
                         input_center.Add("officeName", "眼科");
                         input_center.Add("orgId", Global.inf.hospitalNO);//医疗机构编号
                         input_center.Add("businessType", chooseCard.businessType);
-                        // The same random r ties the two calls to one business request. Here it is
-                        // sent as an int. In the check call it is sent as a string, left-padded to
-                        // 9 digits and cut to the first 9 characters; for example, 1234567890
-                        // becomes "123456789".
-                        input_center.Add("outBizNo",r);
+                        // The same random r ties the two calls to one business request; both send
+                        // it as a string, left-padded to 9 digits and cut to the first 9
+                        // characters; for example, 1234567890 becomes "123456789".
+                        input_center.Add("outBizNo", r.ToString().PadLeft(9, '0').Substring(0, 9));
                         input_center.Add("extData", "");
 
                         JObject param_ReadECToken1 = new JObject();

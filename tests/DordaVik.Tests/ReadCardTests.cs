@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DordaVik.CardReaders;
 using DordaVik.Forms;
@@ -18,12 +21,20 @@ namespace DordaVik.Tests
         [InlineData(3, "")]                    // 04 face scan
         public void EachMediumEndsInThePersonsPatientInfo(int medium, string typedId)
         {
-            Global.pat = new Patients();
+            // The patient before was someone else: nothing of theirs goes into this query.
+            Global.pat = new Patients { certNO = "320102199201080033", name = "王五" };
             TestRequests.UseCard("zhangsan");
             Cashier.Answers<ChooseCard>(f => { f.cbCardType.SelectedIndex = medium; f.tbID.Text = typedId; });
             JObject reply = TestRequests.Invoke(TestRequests.Load("ReadCard"));
             Assert.Equal("32120000000001", (string)reply.SelectToken("baseinfo.psn_no"));
             Assert.Equal("32120000000001", Global.pat.psn_no);
+            Assert.Equal("321202198503150011", (string)TestRequests.Logged("invokeCenterService(1101)").Last().SelectToken("input.data.certno"));
+            if (medium == 3)
+            {
+                // The face check names the business of the face authentication.
+                List<JObject> ec = TestRequests.Logged("ReadECToken(" + Global.inf.ecURL + ")");
+                Assert.Equal(ec[ec.Count - 2].SelectToken("data.outBizNo").ToString(Formatting.None), ec.Last().SelectToken("data.outBizNo").ToString(Formatting.None));
+            }
         }
 
         [Fact]

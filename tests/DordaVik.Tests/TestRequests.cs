@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
+using DordaVik.Variables;
 using Xunit;
 
 // The library keeps one patient and one environment per process, as the HIS's loaded DLL does.
@@ -66,6 +69,15 @@ namespace DordaVik.Tests
             foreach (JProperty p in ((JObject)request["params"][0]).Properties())
                 if (insuAdmObj[p.Name] != null) p.Value = insuAdmObj[p.Name].DeepClone();
             return request;
+        }
+
+        /// <summary>The inputs the library has logged today under that title, oldest first.</summary>
+        public static List<JObject> Logged(string title)
+        {
+            string log = File.ReadAllText(Path.Combine(Global.curEvt.path, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log"), Encoding.UTF8);
+            return log.Split(new[] { "【" + title + "】" }, StringSplitOptions.None).Skip(1)
+                .Select(entry => entry.Substring(entry.IndexOf("入参：") + 3))
+                .Select(entry => JObject.Parse(entry.Substring(0, entry.IndexOf("出参：")))).ToList();
         }
 
         public static JObject Invoke(JObject request)
