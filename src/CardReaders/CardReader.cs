@@ -104,8 +104,11 @@ namespace DordaVik.CardReaders
             {
                
                 StringBuilder pInitInfo1 = new StringBuilder(pInitInfo);
-                StringBuilder pErrMsg1 = new StringBuilder(pErrMsg);
+                // The driver writes its error text into this buffer, so it is allocated with
+                // capacity before the call.
+                StringBuilder pErrMsg1 = new StringBuilder(2048);
                 ret = Init(pInitInfo1, pErrMsg1);
+                pErrMsg = pErrMsg1.ToString();
                 return ret;
             }
             catch (Exception e)

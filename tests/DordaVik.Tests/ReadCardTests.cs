@@ -114,6 +114,8 @@ namespace DordaVik.Tests
         {
             TestRequests.UseCard("zhangsan");
             string text;
+            Assert.Equal(-1, CardReader.Instance.Init("{}", out text));
+            Assert.Equal("init info", text);
             Assert.Equal(0, CardReader.Instance.VerifyPIN(out text));
             CardReaderBySSCardDriver driver = new CardReaderBySSCardDriver();
             Assert.Equal(0, driver.ReadCardUnclassifiedBas(1, out text));
