@@ -102,13 +102,13 @@ namespace DordaVik.Common
                             if (IsNumeric(valStr))
                             {
                                 // Only values that parse as numbers reach this check. Numeric text
-                                // in a matching column goes through escaping, while other numbers
-                                // are written bare.
+                                // in a matching column is written as text (a leading tab, quoted),
+                                // so Excel keeps every digit, while other numbers are written bare.
                                 string fieldName = tmpDataTable.Columns[colIdx].ColumnName;
                                 // 证件号等字段：按字符串转义处理
                                 if (IsIdNumberField(fieldName))
                                 {
-                                    sb.Append(EscapeCsvValue(valStr));
+                                    sb.Append(EscapeCsvValue("\t" + valStr));
                                 }
                                 else
                                 {
@@ -347,7 +347,7 @@ namespace DordaVik.Common
 
                     // 证件号强制字符串
                     if (IsIdNumberField(colName))
-                        sb.Append(EscapeCsvValue(valStr));
+                        sb.Append(EscapeCsvValue(IsNumeric(valStr) ? "\t" + valStr : valStr));
                     else if (IsNumeric(valStr))
                         sb.Append(valStr);
                     else
@@ -528,7 +528,7 @@ namespace DordaVik.Common
 
                                     // 证件号强制字符串
                                     if (IsIdNumberField(fieldName))
-                                        rowData.Add(EscapeCsvValue(valStr));
+                                        rowData.Add(EscapeCsvValue(IsNumeric(valStr) ? "\t" + valStr : valStr));
                                     else if (IsNumeric(valStr))
                                         rowData.Add(valStr);
                                     else

@@ -75,8 +75,8 @@ namespace DordaVik.Tests
             Assert.NotEqual(0xEF, bytes[3]);
             string[] lines = Encoding.UTF8.GetString(bytes, 3, bytes.Length - 3).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal("姓名,身份证号,Sumamt,Memo", lines[0]);
-            Assert.Equal("张三,321202198503150011,670.5,\"复查, 带\"\"药\"\"\"", lines[1]);
-            Assert.Equal("李四,321203196006200022,108,", lines[2]);
+            Assert.Equal("张三,\"\t321202198503150011\",670.5,\"复查, 带\"\"药\"\"\"", lines[1]);
+            Assert.Equal("李四,\"\t321203196006200022\",108,", lines[2]);
             Assert.Equal("钱七,,\"1,000\",", lines[3]);
         }
 
