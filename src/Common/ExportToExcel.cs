@@ -574,6 +574,8 @@ namespace DordaVik.Common
                     filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
                         $"导出数据_{DateTime.Now:yyyyMMddHHmmss}.csv");
                 }
+                // The checks below act on the .csv file that is written.
+                filePath = EnsureCsvExtension(filePath);
 
                 // 2. 目录自动创建
                 string dir = Path.GetDirectoryName(filePath);
