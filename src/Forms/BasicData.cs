@@ -44,14 +44,12 @@ namespace DordaVik.Forms
                 int count = 0;
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                     // A row is current only when today lies strictly between its begin and end
-                     // dates; a blank begin date counts as 2000-01-01 and a blank end date as
-                     // 2099-01-01, so a row with neither date is always current. Today is
-                     // midnight, so a row whose begin date is exactly today's midnight does not
-                     // count yet.
+                     // A row is current when it has begun by today and ends after today; a blank
+                     // begin date counts as 2000-01-01 and a blank end date as 2099-01-01, so a
+                     // row with neither date is always current.
                      System.DateTime begndate_dtp = getDataRowValue(dr, "begndate") == "" ? System.Convert.ToDateTime("2000-01-01 00:00:00") : System.Convert.ToDateTime(getDataRowValue(dr, "begndate"));
                      System.DateTime enddate_dtp = getDataRowValue(dr, "enddate") == "" ? System.Convert.ToDateTime("2099-01-01 00:00:00") : System.Convert.ToDateTime(getDataRowValue(dr, "enddate"));
-                    if (begndate_dtp < dt_dtp && dt_dtp < enddate_dtp)
+                    if (begndate_dtp <= dt_dtp && dt_dtp < enddate_dtp)
                     {
                         // Count every current row, not just the first, so the uniqueness check
                         // below can reject duplicates.
@@ -133,11 +131,11 @@ namespace DordaVik.Forms
                 int count = 0;
                 foreach (System.Data.DataRow dr in dt.Rows)
                 {
-                    // Same current-row rule as updateAuxInfo: today must lie strictly inside the
-                    // range, with blanks widened to 2000-01-01 and 2099-01-01.
+                    // Same current-row rule as updateAuxInfo: begun by today and ending after
+                    // today, with blanks widened to 2000-01-01 and 2099-01-01.
                     System.DateTime begndate_dtp = getDataRowValue(dr, "begndate") == "" ? System.Convert.ToDateTime("2000-01-01 00:00:00") : System.Convert.ToDateTime(getDataRowValue(dr, "begndate"));
                     System.DateTime enddate_dtp = getDataRowValue(dr, "enddate") == "" ? System.Convert.ToDateTime("2099-01-01 00:00:00") : System.Convert.ToDateTime(getDataRowValue(dr, "enddate"));
-                    if (begndate_dtp < dt_dtp && dt_dtp < enddate_dtp)
+                    if (begndate_dtp <= dt_dtp && dt_dtp < enddate_dtp)
                     {
                         count++;
                         hilist_pric_uplmt_amt = dr["hilist_pric_uplmt_amt"].ToString();
