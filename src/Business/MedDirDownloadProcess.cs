@@ -37,6 +37,7 @@ namespace DordaVik.Business
                             VerChangeEvent(this, ver);
                     }
                     nCode = JsonHelper.parseIrisRtnValue(resultVer, out errorMessage);
+                    if (nCode != 0) break;
                     nCode = SingleDownload(ver, directoryType, uiProcessBar, out errorMessage);
                 }
                 return nCode;
