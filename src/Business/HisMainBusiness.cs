@@ -1090,7 +1090,7 @@ namespace DordaVik.Business
                     string diseName = "";
                     diseCodg = inpatientRegistration.diseCodg; //病种编号
                     diseName = inpatientRegistration.diseName; //病种名称                                                        
-                    inpatientRegistration.insuType = Global.pat.insuType;
+                    Global.pat.insuType = inpatientRegistration.insuType;
                     Global.Set.settlementWay = inpatientRegistration.psn_setlway;
                     local_dise = inpatientRegistration.local_dise_code; //慢病病种
                     JObject exp_content = new JObject();
