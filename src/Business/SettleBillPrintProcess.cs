@@ -38,6 +38,7 @@ namespace DordaVik.Business
                 }
 
             }
+            frmPrint.Dispose();
             return IrisReturn("", null);
         }
     }
