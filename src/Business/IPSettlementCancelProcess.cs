@@ -68,8 +68,10 @@ namespace DordaVik.Business
             }
 
             //出院登记取消调用
-            new InpatientExitCancelProcess().Process(input);
-            new InpatientFeeUploadCancelProcess().Process(input);
+            CallResult rs = new InpatientExitCancelProcess().Process(input);
+            if (!rs.Success) return rs;
+            rs = new InpatientFeeUploadCancelProcess().Process(input);
+            if (!rs.Success) return rs;
             return IrisReturn("取消结算成功");
         }
 
