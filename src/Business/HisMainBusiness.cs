@@ -448,6 +448,10 @@ namespace DordaVik.Business
                 outParam = "异常：" + e.Message;
                 return -1;
             }
+            finally
+            {
+                b.Dispose();
+            }
         }
 
 
