@@ -27,7 +27,7 @@ namespace DordaVik.Business
             }
 
             // A failed discharge cancel is reported after the fees and the HIS settlement are
-            // cancelled, so only a manual discharge cancel remains.
+            // cancelled.
             string exitErr = null;
             if (cBus.cancleRegister(TradeEnum.InpatientExitCancel, out outParam) != 0)
             {
@@ -46,7 +46,8 @@ namespace DordaVik.Business
             {
                 return Exception(-1, "中心跟医保平台结算取消成功， 取消HIS结算信息失败！", outParam);
             }
-            // Code 0 lets the caller go on, because the settlement is cancelled everywhere.
+            // Code 0 lets the caller go on, because the settlement is cancelled and only a manual
+            // discharge cancel remains.
             if (exitErr != null)
             {
                 return Exception(0, "中心，医保平台及HIS结算信息取消成功，取消出院登记失败！请手工取消出院登记！", exitErr);
