@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using DordaVik.Business;
@@ -62,21 +61,13 @@ namespace DordaVik.Tests
                     ["hosp_appr_flag"] = "0", ["validFlag"] = i == 121 ? "N" : "Y", ["exp_content"] = new JObject(),
                 });
             }
-            string log = Path.Combine(Global.curEvt.path, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            long before = new FileInfo(log).Length;
+            int before = TestRequests.Logged("invokeCenterService(2301)").Count;
             Global.pat.admType = 2;
             string msg;
             Assert.Equal(0, new HisMainBusiness().uploadFeeToCenter(TradeEnum.InpatientFeeUpload, 50, fees, out msg));
 
-            string written;
-            using (FileStream fs = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            {
-                fs.Seek(before, SeekOrigin.Begin);
-                written = new StreamReader(fs).ReadToEnd();
-            }
-            int[] batches = written.Split(new[] { "【invokeCenterService(2301)】" }, StringSplitOptions.None).Skip(1)
-                .Select(entry => entry.Split('\n').First(l => l.StartsWith("入参：")).Substring(3))
-                .Select(json => ((JArray)JObject.Parse(json).SelectToken("input.feedetail")).Count).ToArray();
+            int[] batches = TestRequests.Logged("invokeCenterService(2301)").Skip(before)
+                .Select(entry => ((JArray)entry.SelectToken("input.feedetail")).Count).ToArray();
             Assert.Equal(new[] { 50, 50, 20 }, batches);
 
             Assert.Equal(0, (int)TestRequests.Invoke(TestRequests.For("Z3C", adm))["errorCode"]);
