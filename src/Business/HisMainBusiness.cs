@@ -290,7 +290,7 @@ namespace DordaVik.Business
         {
             outParam = "";
             string errCode;
-            ChooseCard b = new ChooseCard();
+            ChooseCard chooseCard = new ChooseCard();
             try
             {
                 //收款员填写就诊凭证 验证就诊凭证 临床版：读取医保凭证进行认证 VetifyVoucher
@@ -300,16 +300,16 @@ namespace DordaVik.Business
                 }
                 if (funNo == "2304")//读取卡信息
                 {
-                    if (b.ShowDialog() == DialogResult.OK)
+                    if (chooseCard.ShowDialog() == DialogResult.OK)
                     {
                         //选择卡类型 
 
-                        Global.businessType = b.businessType;
-                        if (b.cardType == "01")
+                        Global.businessType = chooseCard.businessType;
+                        if (chooseCard.cardType == "01")
                         { Global.pat.mdtrtcertType = "01"; }
-                        if (b.cardType == "02")//就诊凭证
+                        if (chooseCard.cardType == "02")//就诊凭证
                         {
-                            if (b.ID == "")
+                            if (chooseCard.ID == "")
                             {
                                 Global.pat.certType = "01";
                                 Global.pat.mdtrtcertType = "02";
@@ -317,23 +317,23 @@ namespace DordaVik.Business
                             else
                             {
                                 Global.pat.mdtrtcertType = "02";
-                               Global.pat.mdtrtcertNO = b.ID;
+                               Global.pat.mdtrtcertNO = chooseCard.ID;
                                 Global.pat.certType = "01";
-                                Global.pat.certNO = b.ID;
-                                Global.pat.name = b.Name;
+                                Global.pat.certNO = chooseCard.ID;
+                                Global.pat.name = chooseCard.Name;
                             }
                             // The name is cleared after being set from the dialog, so the voucher
                             // path always sends an empty psn_name to the patient query below.
                             Global.pat.name = "";
                             Global.pat.card.SN = "";
                         }
-                        if (b.cardType == "03")
+                        if (chooseCard.cardType == "03")
                         {
                             Global.pat.mdtrtcertType = "03";
                             // The card level is the one-based index of the dialog's selection,
                             // zero-padded to two digits. Example: the second entry gives "02". The
                             // padding only holds below ten entries.
-                            Global.pat.card.level = "0" + (b.cbCardLevel.SelectedIndex + 1).ToString();
+                            Global.pat.card.level = "0" + (chooseCard.cbCardLevel.SelectedIndex + 1).ToString();
                             Global.pat.certType = "01";
                         }
 
@@ -347,14 +347,14 @@ namespace DordaVik.Business
                     // Cards and electronic vouchers go through local authentication. Voucher type
                     // "02" instead queries the center directly and returns without the identity
                     // check that follows.
-                    if (b.cardType != "02")
+                    if (chooseCard.cardType != "02")
                     {
                         if (cBus.Authenticate(out errCode) != 0)
                         {
                             outParam = "身份认证失败：" + errCode;
                             return -1;
                         }
-                        if (b.cardType == "01")
+                        if (chooseCard.cardType == "01")
                         {
                             Global.pat.IDNO = JsonHelper.getDestValue(JObject.Parse(errCode), "output.ecinfo.idno");
                             Global.pat.insuplc_admdvs = JsonHelper.getDestValue(JObject.Parse(errCode), "output.ecinfo.insuorg");
@@ -380,7 +380,7 @@ namespace DordaVik.Business
                             Global.pat.card.NO = JsonHelper.getDestValue(JObject.Parse(errCode), "output.cardinfo.cardno");
                             // For card type 03, the medical certificate number is the card number
                             // instead of the social security code read just above.
-                            if (b.cardType == "03") Global.pat.mdtrtcertNO = Global.pat.card.NO;
+                            if (chooseCard.cardType == "03") Global.pat.mdtrtcertNO = Global.pat.card.NO;
                         }
                     }
                     else
@@ -450,7 +450,7 @@ namespace DordaVik.Business
             }
             finally
             {
-                b.Dispose();
+                chooseCard.Dispose();
             }
         }
 
@@ -2086,13 +2086,13 @@ namespace DordaVik.Business
                     }
                 }
                 
-                PreAndInProcessAnalysis t_PanyInObj = new PreAndInProcessAnalysis(outparam);
-                if (t_PanyInObj.setPatientByHisBaseInfo(out outparam) != 0)
+                PreAndInProcessAnalysis t_PreAndInObj = new PreAndInProcessAnalysis(outparam);
+                if (t_PreAndInObj.setPatientByHisBaseInfo(out outparam) != 0)
                 {
                     return -1;
                 }
 
-                JObject joPreAnalysisInparam = t_PanyInObj.Get3101Inpar(trig_scen, Global.pat);
+                JObject joPreAnalysisInparam = t_PreAndInObj.Get3101Inpar(trig_scen, Global.pat);
                 JObject joPreAnalysis = invoker.invokeCenterService(TradeEnum.PreAnalysis, joPreAnalysisInparam);
 
                 if (JsonHelper.parseCenterRtnValue(joPreAnalysis, out outparam) != 0)
@@ -2152,14 +2152,14 @@ namespace DordaVik.Business
                 {
                     return -1;
                 }
-                PreAndInProcessAnalysis t_PanyInObj = new PreAndInProcessAnalysis(outparam);
-                if (t_PanyInObj.setPatientByHisBaseInfo(out outparam) != 0)
+                PreAndInProcessAnalysis t_PreAndInObj = new PreAndInProcessAnalysis(outparam);
+                if (t_PreAndInObj.setPatientByHisBaseInfo(out outparam) != 0)
                 {
                     return -1;
                 }
                 // The in-visit check always uses scene "5". Warnings are only reported in
                 // outparam, and no dialog is shown.
-                JObject joInPreAnalysis = t_PanyInObj.Get3101Inpar("5", Global.pat);
+                JObject joInPreAnalysis = t_PreAndInObj.Get3101Inpar("5", Global.pat);
                 JObject joPreAnalysis = invoker.invokeCenterService(TradeEnum.InProcessAnalysis, joInPreAnalysis);
                 return JsonHelper.parseCenterRtnValue(joPreAnalysis, out outparam);
 
