@@ -396,7 +396,6 @@ namespace DordaVik.Business
 
                         JObject t_joInpar = new JObject();
                         t_joInpar.Add("data", t_data);
-                        InvokeHelper invoker = new InvokeHelper();
                         JObject t_joOutpar = invoker.invokeCenterService(TradeEnum.PatientInfo, t_joInpar);
                         if (JsonHelper.parseCenterRtnValue(t_joOutpar, out errCode)!=0)
                         {
@@ -431,8 +430,7 @@ namespace DordaVik.Business
 
                 JObject joInpar2 = new JObject();
                 joInpar2.Add("data", joData);
-                InvokeHelper invoker2 = new InvokeHelper();
-                JObject joOutpar2 = invoker2.invokeCenterService(TradeEnum.IdentityVerify, joInpar2);
+                JObject joOutpar2 = invoker.invokeCenterService(TradeEnum.IdentityVerify, joInpar2);
                 
                 if(JsonHelper.parseCenterRtnValue(joOutpar2, out errCode)!=0)
                 {
@@ -515,7 +513,6 @@ namespace DordaVik.Business
             JObject joPar = new JObject();
             joPar.Add("code", "09010054");
             joPar.Add("params", t_jaParams);
-            InvokeHelper invoker = new InvokeHelper();
             JObject inpar = invoker.invokeInsuService(joPar.ToString(), "患者信息编码转换");
 
             // The array is reread from the output object, so it is the sorted copy. The selected
@@ -683,22 +680,18 @@ namespace DordaVik.Business
                     switch (diag_type)
                     {
                         case "1":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "西医主要诊断";
 
                             break;
                         case "2":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "西医其他诊断";
 
                             break;
                         case "3":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "中医主病诊断";
 
                             break;
                         case "4":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "中医主证诊断";
 
                             break;
@@ -1006,23 +999,19 @@ namespace DordaVik.Business
                     switch (diag_type)
                     {
                         case "1":
-                            jaDiagnoseInfo[i]["diag_type_name"] = new JObject();
                             jaDiagnoseInfo[i]["diag_type_name"] = "西医主要诊断";
 
                             break;
                         case "2":
-                            jaDiagnoseInfo[i]["diag_type_name"] = new JObject();
                             jaDiagnoseInfo[i]["diag_type_name"] = "西医其他诊断";
 
                             break;
                         case "3":
-                            jaDiagnoseInfo[i]["diag_type_name"] = new JObject();
                             jaDiagnoseInfo[i]["diag_type_name"] = "中医主病诊断";
 
                             break;
                         case "4":
 
-                            jaDiagnoseInfo[i]["diag_type_name"] = new JObject();
                             jaDiagnoseInfo[i]["diag_type_name"] = "中医主证诊断";
 
                             break;
@@ -1078,7 +1067,6 @@ namespace DordaVik.Business
 
 
                     }
-                    jaDiagnoseInfos[i]["mdtrt_id"] = new JObject();
                     jaDiagnoseInfos[i]["mdtrt_id"] = Global.pat.mdtrtID;
                 }
 
@@ -1257,22 +1245,18 @@ namespace DordaVik.Business
                     switch (diag_type)
                     {
                         case "1":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "西医主要诊断";
 
                             break;
                         case "2":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "西医其他诊断";
 
                             break;
                         case "3":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "中医主病诊断";
 
                             break;
                         case "4":
-                            jaDiseinfo[i]["diag_type_name"] = new JObject();
                             jaDiseinfo[i]["diag_type_name"] = "中医主证诊断";
                             break;
                     }
@@ -1312,7 +1296,6 @@ namespace DordaVik.Business
                     JArray t_jaDiseinfoBak = new JArray();
                     for (int k = 0; k < jaDiseinfo.Count; k++)
                     {
-                        jaDiseinfo[k]["vali_flag"] = new JObject();
                         jaDiseinfo[k]["vali_flag"] = "1";//默认为有效
                         JObject jaDiseinfoTemp = new JObject();
                         jaDiseinfoTemp.Add("diag_type", jaDiseinfo[k]["diag_type"]);
