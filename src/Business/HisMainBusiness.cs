@@ -294,11 +294,11 @@ namespace DordaVik.Business
             try
             {
                 //收款员填写就诊凭证 验证就诊凭证 临床版：读取医保凭证进行认证 VetifyVoucher
-                if (funNo == "2207" && Global.pat.mdtrtcertType == "02")
+                if (funNo == TradeEnum.OutpatientSettlement.GetCode() && Global.pat.mdtrtcertType == "02")
                 {
                     return 0;
                 }
-                if (funNo == "2304")//读取卡信息
+                if (funNo == TradeEnum.InpatientSettlement.GetCode())//读取卡信息
                 {
                     if (chooseCard.ShowDialog() == DialogResult.OK)
                     {
@@ -2093,7 +2093,7 @@ namespace DordaVik.Business
                         PreAndInProcessAnalysisForm t_PreAnalysis = new PreAndInProcessAnalysisForm(joPreAnalysis);
                         if (t_PreAnalysis.ShowDialog() == DialogResult.OK)
                         {
-                            if (PreAnalysisFeedBack("3101", t_PreAnalysis.JrID, out outparam) != 0)
+                            if (PreAnalysisFeedBack(TradeEnum.PreAnalysis.GetCode(), t_PreAnalysis.JrID, out outparam) != 0)
                             {
                                 outparam = "【3103】事前事中服务反馈服务" + outparam;
                                 return -1;
@@ -2202,8 +2202,8 @@ namespace DordaVik.Business
                 string warn_type = "";
                 // Only 3101 and 3102 map to a warning type. Any other function number sends an
                 // empty warn_type.
-                if (funNo == "3101") warn_type = "1";
-                else if (funNo == "3102") warn_type = "2";
+                if (funNo == TradeEnum.PreAnalysis.GetCode()) warn_type = "1";
+                else if (funNo == TradeEnum.InProcessAnalysis.GetCode()) warn_type = "2";
                 JObject jp = new JObject();
                 jp.Add("warn_rslt_id", jrId);
                 jp.Add("dspo_way", Global.Set.dspoWay);

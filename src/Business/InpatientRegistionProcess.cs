@@ -42,7 +42,7 @@ namespace DordaVik.Business
 
                     // Wraps the registration data as a 2401 request so that the platforms store
                     // the same shape the centre received.
-                    JObject inpar = JObject.Parse(JsonHelper.setCenterInpar("2401", reginfo));
+                    JObject inpar = JObject.Parse(JsonHelper.setCenterInpar(TradeEnum.InpatientReg.GetCode(), reginfo));
                     //2.云平台保存登记信息
                     if (mIS.saveInpatRegisterInfo(inpar, output, out outParam) != 0)
                     {
@@ -59,7 +59,7 @@ namespace DordaVik.Business
                     }
 
                     /*********费用核查用入院登记信息**start**********/
-                    JObject inputTMP = JObject.Parse(JsonHelper.setCenterInpar("2401", reginfo));
+                    JObject inputTMP = JObject.Parse(JsonHelper.setCenterInpar(TradeEnum.InpatientReg.GetCode(), reginfo));
                     if (mIS.saveDischargeAudit(3, 2, 0, inputTMP, out outParam) != 0)
                     {
                         return Exception("云平台保存费用核查入院登记信息", outParam);
