@@ -28,9 +28,7 @@ namespace DordaVik.Business
         /// <returns></returns>
         public override CallResult Process(JObject input)
         {
-            JObject rtnCenter = new JObject();
             ChooseCard chooseCard = new ChooseCard();
-            JObject input_query = new JObject();
             JObject input_center= new JObject ();
             CardReader cardReader = CardReader.Instance;
 
@@ -313,8 +311,7 @@ namespace DordaVik.Business
 
             inParam.Add("data", input);
 
-            InvokeHelper invokeCenter = new InvokeHelper();
-            JObject joRtn = invokeCenter.
+            JObject joRtn = invoker.
                 invokeCenterService(Entity.TradeEnum.PatientInfo, inParam);
 
             if (JsonHelper.parseCenterRtnValue(joRtn, out errMsg) != 0)
@@ -345,8 +342,7 @@ namespace DordaVik.Business
             input.Add("psn_no", PsnNo);
             inParam.Add("data", input);
 
-            InvokeHelper invokeCenter = new InvokeHelper();
-            JObject joRtn = invokeCenter.
+            JObject joRtn = invoker.
                 invokeCenterService(TradeEnum.QueryChronicDiseaseRecordInfo, inParam);
 
             if (JsonHelper.parseCenterRtnValue(joRtn, out errMsg) != 0)
@@ -374,8 +370,7 @@ namespace DordaVik.Business
             JObject input = new JObject();
             input.Add("begntime", Utils.GetShortDateTimeNow());
 
-            JObject joRtn = new JObject();
-            joRtn = invoker.invokeCenterService(TradeEnum.ReadCardInfo, input);
+            JObject joRtn = invoker.invokeCenterService(TradeEnum.ReadCardInfo, input);
 
             if (JsonHelper.parseCenterRtnValue(joRtn, out errMsg) != 0)
             {
