@@ -121,29 +121,29 @@ namespace DordaVik.Business
                         Global.pat.busiCardInfo = "";
                         Global.pat.mdtrtcertNO = "";
 
-                        ComputerInfo c = new ComputerInfo();
+                        ComputerInfo computerInfo = new ComputerInfo();
 
 
                         // The card driver is set up against the same host and port as the
                         // insurance centre URL, and is re-initialised on every social-security
                         // card read.
-                        c.ExtractIpAndPort(Global.inf.centerURL, out var ip, out var port);
-                        JObject join = new JObject();
-                         join.Add("IP", ip);
-                         join.Add("PORT", port);
-                        join.Add("TIMEOUT", "120.0");
-                        join.Add("LOG_PATH", @"D:\InsuReadlog\");
-                        join.Add("EC_URL", Global.inf.ecURL);
-                        join.Add("CARD_PASSTYPE", "1");
+                        computerInfo.ExtractIpAndPort(Global.inf.centerURL, out var ip, out var port);
+                        JObject joInitInfo = new JObject();
+                         joInitInfo.Add("IP", ip);
+                         joInitInfo.Add("PORT", port);
+                        joInitInfo.Add("TIMEOUT", "120.0");
+                        joInitInfo.Add("LOG_PATH", @"D:\InsuReadlog\");
+                        joInitInfo.Add("EC_URL", Global.inf.ecURL);
+                        joInitInfo.Add("CARD_PASSTYPE", "1");
 
-                        join.Add("API_NAME", Global.inf.apiName);
-                        join.Add("API_VERSION", "1.0.0");
-                        join.Add("ACCESS_KEY", Global.inf.AK);
-                        join.Add("SECRETKEY", Global.inf.SK);
-                        join.Add("ORG_ID", Global.inf.hospitalNO);
-						join.Add("EXT", "");
+                        joInitInfo.Add("API_NAME", Global.inf.apiName);
+                        joInitInfo.Add("API_VERSION", "1.0.0");
+                        joInitInfo.Add("ACCESS_KEY", Global.inf.AK);
+                        joInitInfo.Add("SECRETKEY", Global.inf.SK);
+                        joInitInfo.Add("ORG_ID", Global.inf.hospitalNO);
+						joInitInfo.Add("EXT", "");
 
-						join.Add("AREA_CODE", Global.inf.areaCode);
+						joInitInfo.Add("AREA_CODE", Global.inf.areaCode);
 
                         string cardInfo = "", busiCardInfo = "";
                         string retVal = "";
@@ -151,7 +151,7 @@ namespace DordaVik.Business
                         {
                             // Init can throw as well as return non-zero. Both paths end the read,
                             // but the thrown exception's message is dropped.
-                            if (cardReader.Init(join.ToString(),out retVal) != 0)
+                            if (cardReader.Init(joInitInfo.ToString(),out retVal) != 0)
                             {
                                 outParam = "读社保卡，初始化失败！" + retVal;
                                 return Error(outParam);
