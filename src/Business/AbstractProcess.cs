@@ -124,7 +124,7 @@ namespace DordaVik.Business
         protected CallResult IrisReturn(string msg, JObject obj)
         {
             outParam = JsonHelper.setIrisReturnValue(0, msg, obj).ToString();
-            return new CallResult(0, msg, outParam, obj); ;
+            return new CallResult(0, msg, outParam, obj);
         }
         /// <summary>
         /// 处理错误

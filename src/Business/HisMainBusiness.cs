@@ -794,10 +794,8 @@ namespace DordaVik.Business
                 inpatientRegistration.DtDiagnose = (DataTable)jaTrdnManualDiseinfos.ToObject(typeof(DataTable));
                 if (tools.ShowAppDiaglog(inpatientRegistration) == DialogResult.OK)
                 {
-                    string diseCodg = "";
-                    string diseName = "";
-                    diseCodg = inpatientRegistration.diseCodg ?? "";
-                    diseName = inpatientRegistration.diseName ?? "";
+                    string diseCodg = inpatientRegistration.diseCodg ?? "";
+                    string diseName = inpatientRegistration.diseName ?? "";
                     JObject t_exp_content = new JObject();
                     t_exp_content.Add("local_dise", inpatientRegistration.local_dise_code);
                     t_exp_content.Add("sin_dise_codg", "");
@@ -1078,10 +1076,8 @@ namespace DordaVik.Business
                 inpatientRegistration.hideBaseInfo();//隐藏基本信息
                 if (tools.ShowAppDiaglog(inpatientRegistration) == DialogResult.OK)
                 {
-                    string diseCodg = "";
-                    string diseName = "";
-                    diseCodg = inpatientRegistration.diseCodg; //病种编号
-                    diseName = inpatientRegistration.diseName; //病种名称                                                        
+                    string diseCodg = inpatientRegistration.diseCodg; //病种编号
+                    string diseName = inpatientRegistration.diseName; //病种名称                                                        
                     Global.pat.insuType = inpatientRegistration.insuType;
                     Global.Set.settlementWay = inpatientRegistration.psn_setlway;
                     local_dise = inpatientRegistration.local_dise_code; //慢病病种

@@ -20,8 +20,6 @@ namespace DordaVik.Business
                 }
             }
 
-            JObject joFee = new JObject();
-
             if(joReg.ContainsKey("patInfo"))
             {
                 JObject joPatInfo = JObject.Parse(JsonHelper.getDestValue(joReg, "patInfo"));

@@ -44,8 +44,7 @@ namespace DordaVik.Business
 
                 // outParam must be JSON. The patient JSON is attached under "patInfo".
                 JObject outobj = JObject.Parse(outParam);
-                JObject tmp = JObject.Parse(patInfo);
-                outobj["patInfo"] = tmp;
+                outobj["patInfo"] = JObject.Parse(patInfo);
                 outParam = outobj.ToString();
 
                return Success();

@@ -246,12 +246,11 @@ namespace DordaVik.CardReaders
 
                     IntPtr ret2 = NationEcTrans(osURL1, InData1, OutData1);
 
-                    String str = OutData1.ToString();
-                    sOutPar = str;
+                    sOutPar = OutData1.ToString();
                     // Returns 0 only when the JSON "code" equals "0". Non-JSON output makes
                     // JObject.Parse throw, which lands in the catch and replaces the raw output
                     // with the exception text.
-                    if (JsonHelper.getDestValue(JObject.Parse(str), "code") != "0")
+                    if (JsonHelper.getDestValue(JObject.Parse(sOutPar), "code") != "0")
                     {
                         return -1;
                     }

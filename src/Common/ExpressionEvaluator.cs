@@ -22,10 +22,9 @@ namespace DordaVik.Common
         /// <returns></returns>
         public static string LongToDate(object timestamp)
         {
-            string value;
             // A null timestamp is passed on to the converter as null, while the two date helpers
             // below pass "" instead.
-            value = timestamp?.ToString();
+            string value = timestamp?.ToString();
             return Utils.ConvertLongToDate(value);
         }
         /// <summary>
@@ -67,8 +66,7 @@ namespace DordaVik.Common
         /// <returns></returns>
         public static string GlobaVariables(object value)
         {
-            string globalName;
-            globalName = value?.ToString();
+            string globalName = value?.ToString();
             // Only names that start with the exact-case prefix "Global_" are looked up, and every
             // other input returns an empty string.
             if (globalName != null && globalName.StartsWith("Global_"))

@@ -86,8 +86,7 @@ namespace DordaVik.Helper
                 request.Headers.Add("_api_access_key", Global.inf.AK);
                 request.Headers.Add("_api_signature", SignatureStr);
 
-                String application = inputData;
-                byte[] bs = Encoding.UTF8.GetBytes(application);
+                byte[] bs = Encoding.UTF8.GetBytes(inputData);
                 // ContentLength is the UTF-8 byte count, not the character count; a body with
                 // Chinese text of 3 characters is 9 bytes.
                 request.ContentLength = bs.Length;
