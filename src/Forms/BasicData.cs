@@ -244,17 +244,17 @@ namespace DordaVik.Forms
                             break;
                     }
                     MessageBox.Show(dtExport.Rows.Count.ToString());
-                    string filepath = System.DateTime.Now.ToString("yyyy-MM-dd");
+                    string date = System.DateTime.Now.ToString("yyyy-MM-dd");
                     // The file name carries a .xls extension, but the content is written by the
                     // CSV exporter. An index outside 0..2 leaves the type blank in the name.
-                    string outPath = "D:\\" + filepath + "(" + DirectoryType + ")医保目录" + Directory_status + "信息.xls";
-                    string Msg = Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
-                    if (Msg != "")
+                    string outPath = "D:\\" + date + "(" + DirectoryType + ")医保目录" + Directory_status + "信息.xls";
+                    string savedPath = Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
+                    if (savedPath != "")
                     {
-                        MessageBox.Show("导出成功,文件保存路径：【" + Msg + "】");
-                        // Msg holds the saved path on success and is opened with its associated
-                        // program; an empty Msg means the export failed.
-                        System.Diagnostics.Process.Start(Msg);
+                        MessageBox.Show("导出成功,文件保存路径：【" + savedPath + "】");
+                        // savedPath is the saved path on success and is opened with its associated
+                        // program; an empty savedPath means the export failed.
+                        System.Diagnostics.Process.Start(savedPath);
                     }
                     else
                     {
@@ -552,11 +552,11 @@ namespace DordaVik.Forms
                             DirectoryType = "材料";
                             break;
                     }
-                    string filepath = System.DateTime.Now.ToString("yyyy-MM-dd");
-                    string outPath = "D:\\" + filepath + "(" + DirectoryType + ")医保目录已对照信息.xls";
+                    string date = System.DateTime.Now.ToString("yyyy-MM-dd");
+                    string outPath = "D:\\" + date + "(" + DirectoryType + ")医保目录已对照信息.xls";
                     // Unlike the export-all handler, this one gives the user no message about the
                     // result.
-                    string Msg = Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
+                    Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
                 }
             }
         }
@@ -591,9 +591,9 @@ namespace DordaVik.Forms
                             DirectoryType = "材料";
                             break;
                     }
-                    string filepath = System.DateTime.Now.ToString("yyyy-MM-dd");
-                    string outPath = "D:\\" + filepath + "(" + DirectoryType + ")医保目录未对照信息.xls";
-                    string Msg = Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
+                    string date = System.DateTime.Now.ToString("yyyy-MM-dd");
+                    string outPath = "D:\\" + date + "(" + DirectoryType + ")医保目录未对照信息.xls";
+                    Common.ExportToExcel.DataTabletoCSV(dtExport, outPath);
                 }
             }
         }
