@@ -666,9 +666,8 @@ namespace DordaVik.Common
         private static bool IsIdNumberField(string columnName)
         {
             string lowerName = columnName.ToLower();
-            // The match is a substring test on the lower-cased name, so any name containing "id"
-            // counts, for example "MdtrtID" and "Adm_Dr"'s neighbours like "PatientName"? No:
-            // "patientname" has no "id", but "mdtrtid" and "psncertno" do match.
+            // The match is a substring test on the lower-cased name, so "MdtrtID" (id) and
+            // "PsnCertNO" (cert) count, while "PatientName" does not.
             return lowerName.Contains("id") || lowerName.Contains("cert") ||
                    lowerName.Contains("身份证") || lowerName.Contains("电话") ||
                    lowerName.Contains("phone") || lowerName.Contains("code") ||
