@@ -70,20 +70,19 @@ namespace DordaVik.Helper
                 string timestamp = DordaVik.Common.TimeStamp.get10().ToString();
                 string apiName = Global.inf.apiName;
                 string apiVersion = "1.0.0";
-                string accsssKey = Global.inf.AK;
-                string SecretKey = Global.inf.SK;
+                string accessKey = Global.inf.AK;
                 // The signed string lists the four header fields in alphabetical order of their
                 // names; the headers added below must carry exactly these values or the signature
                 // will not match.
-                string strlist = "_api_access_key=" + accsssKey + "&_api_name=" + apiName + "&_api_timestamp=" + timestamp + "&_api_version=" + apiVersion;
+                string strlist = "_api_access_key=" + accessKey + "&_api_name=" + apiName + "&_api_timestamp=" + timestamp + "&_api_version=" + apiVersion;
                 // Only the access key, name, timestamp and version are hashed; the secret key and
                 // the request body are not part of this string.
                 string SignatureStr = DordaVik.Common.Encrypt.SHA256EncryptStr(strlist);
                 request.ContentType = "application/json";
                 request.Headers.Add("_api_timestamp", timestamp);
-                request.Headers.Add("_api_name", Global.inf.apiName);
-                request.Headers.Add("_api_version", "1.0.0");
-                request.Headers.Add("_api_access_key", Global.inf.AK);
+                request.Headers.Add("_api_name", apiName);
+                request.Headers.Add("_api_version", apiVersion);
+                request.Headers.Add("_api_access_key", accessKey);
                 request.Headers.Add("_api_signature", SignatureStr);
 
                 byte[] bs = Encoding.UTF8.GetBytes(inputData);
