@@ -840,9 +840,7 @@ namespace DordaVik.Business
                     para2.Add("mdtrt_cert_no", Global.pat.mdtrtcertNO);
 
                     para2.Add("med_type", inpatientRegistration.med_type);
-                    string tempipt_no = Utils.convertAdmDr(JsonHelper.getDestValue(hisInparam, "mdtrtinfo.ipt_no"));
-                    // ipt_no sends the admission ID. The converted tempipt_no is computed but not
-                    // sent.
+                    // ipt_no sends the admission ID.
                     para2.Add("ipt_no", Global.pat.adm_Dr.ToString());//2020/10/16 修改为 AdmDr
                     para2.Add("medrcdno", JsonHelper.getDestValue(hisInparam, "mdtrtinfo.medrcdno"));
                     para2.Add("atddr_no", JsonHelper.getDestValue(hisInparam, "mdtrtinfo.atddr_no"));

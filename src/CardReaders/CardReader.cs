@@ -244,7 +244,7 @@ namespace DordaVik.CardReaders
                     // Output buffer of 1024 * 10 * 4 = 40960 characters.
                     StringBuilder OutData1 = new StringBuilder(1024*10 * 4);
 
-                    IntPtr ret2 = NationEcTrans(osURL1, InData1, OutData1);
+                    NationEcTrans(osURL1, InData1, OutData1);
 
                     sOutPar = OutData1.ToString();
                     // Returns 0 only when the JSON "code" equals "0". Non-JSON output makes
